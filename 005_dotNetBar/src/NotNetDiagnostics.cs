@@ -62,7 +62,7 @@ namespace dotNetBar
                 commonDiagnostics.interWan02(UsedPorts);
                 switch (CommonData.SELECT_DIAGNOSTICS_VERSION)
                 {
-                    case CommonData.DIAGNOSTICS_VERSION.V31:
+                    case CommonData.DIAGNOSTICS_VERSION.NBR11:
                         // Only the last GigabitEthernet line in the brief output is taken, with a
                         // single digit on each side of the slash. "GigabitEthernet 0/10" therefore
                         // captures as "GigabitEthernet 0/1".
@@ -94,10 +94,10 @@ namespace dotNetBar
                 UsePPPOEPorts = allWanPorts.Union(UsedPorts).ToList();
                 switch (CommonData.SELECT_DIAGNOSTICS_VERSION)
                 {
-                    case CommonData.DIAGNOSTICS_VERSION.V31:
+                    case CommonData.DIAGNOSTICS_VERSION.NBR11:
                         // tmpList and tmpList2 are filled here and tmpList is later used as the
                         // set of live interfaces. The last argument is the only thing that differs
-                        // between V31 and the default case.
+                        // between NBR11 and the default case.
                         commonDiagnostics.interUpAndAddUp(tmpList, tmpList2, false);
                         break;
                     default://3.3 
@@ -142,8 +142,8 @@ namespace dotNetBar
 
                         switch (CommonData.SELECT_DIAGNOSTICS_VERSION)
                         {
-                            case CommonData.DIAGNOSTICS_VERSION.V31:
-                                // V31 takes the WAN ports declared by "specify interface ... wan"
+                            case CommonData.DIAGNOSTICS_VERSION.NBR11:
+                                // NBR11 takes the WAN ports declared by "specify interface ... wan"
                                 // and then adds the last GigabitEthernet from the brief output.
                                 regex = "specify interface (.+) wan";
                                 mcs = Regex.Matches(tmpResult, regex, RegexOptions.IgnoreCase);
@@ -300,7 +300,7 @@ namespace dotNetBar
 
 
 
-                        // busy is only set in the default case. The V31 case finds TROUBLE_PORT
+                        // busy is only set in the default case. The NBR11 case finds TROUBLE_PORT
                         // but never sets busy, so the sourced ping check below runs only in the
                         // default case.
                         if (busy)//到这里说明有查到端口
@@ -500,7 +500,7 @@ namespace dotNetBar
                 {
                     switch (CommonData.SELECT_DIAGNOSTICS_VERSION)
                     {
-                        case CommonData.DIAGNOSTICS_VERSION.V31:
+                        case CommonData.DIAGNOSTICS_VERSION.NBR11:
                             // This only matches rules ending in "time-range any description sys".
                             // Group 2 is the exit interface.
                             regex = "app route priority-num (\\d+) .+ interface (GigabitEthernet \\d+\\.*/\\d+\\.*\\d*|dialer \\d+) time-range any description sys";
@@ -1146,7 +1146,7 @@ namespace dotNetBar
                                 {
                                     switch (CommonData.SELECT_DIAGNOSTICS_VERSION)
                                     {
-                                        case CommonData.DIAGNOSTICS_VERSION.V31:
+                                        case CommonData.DIAGNOSTICS_VERSION.NBR11:
                                             regex = "(" + PortList[i] + ").+up *";
                                             break;
                                         default://3.30
@@ -1361,7 +1361,7 @@ namespace dotNetBar
                 List<string> allWan = new List<string>();
                 switch (CommonData.SELECT_DIAGNOSTICS_VERSION)
                 {
-                    case CommonData.DIAGNOSTICS_VERSION.V31:
+                    case CommonData.DIAGNOSTICS_VERSION.NBR11:
                         regex = "specify interface (.+) wan";
                         mcs = Regex.Matches(tmpResult, regex, RegexOptions.IgnoreCase);
                         string tmpInt = "";
@@ -1699,7 +1699,7 @@ namespace dotNetBar
             string tmpResult1 = ListCommand["show logging"] ?? "";
             switch (CommonData.SELECT_DIAGNOSTICS_VERSION)
             {
-                case CommonData.DIAGNOSTICS_VERSION.V30:
+                case CommonData.DIAGNOSTICS_VERSION.NBR10:
                     if (tmpResult1.Contains("%MULTI_LDP-5-STATE: Interface"))
                     {
                         tmpResult = ListCommand["show multi-ldp interface"];
@@ -1710,8 +1710,8 @@ namespace dotNetBar
                             if (!tmpResult.Contains("up")
                                 && tmpResult.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries).Length > 4)
                             {
-                                // This is always true inside the V30 case.
-                                if (CommonData.SELECT_DIAGNOSTICS_VERSION != CommonData.DIAGNOSTICS_VERSION.V31)
+                                // This is always true inside the NBR10 case.
+                                if (CommonData.SELECT_DIAGNOSTICS_VERSION != CommonData.DIAGNOSTICS_VERSION.NBR11)
                                 {
                                     regex = @"((?:GigabitEthernet \d+/\d+)|(?:dialer \d+)) *UP";
                                     Match m = Regex.Match(tmpResult, regex, RegexOptions.IgnoreCase);

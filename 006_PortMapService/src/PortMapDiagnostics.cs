@@ -1,4 +1,3 @@
-using DeviceCommon.Mode;
 using DeviceCommon.Service;
 using DeviceCommon.Tools;
 using dotNetBar;

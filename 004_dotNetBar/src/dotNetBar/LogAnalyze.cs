@@ -87,7 +87,7 @@ namespace dotNetBar
                 }
                 // The command line itself is appended after the switch, so each stored block
                 // starts with its own command line.
-                sb.AppendLine(ln);
+                sb.Append(ln).Append("\r\n");
             }
             // Text after the last command is never added by addCmdToNvc, so the final command's
             // output is not stored under its own key.
@@ -370,7 +370,7 @@ namespace dotNetBar
                             i--;
                         }
                     }
-                    sb.AppendLine(allLines[j]);
+                    sb.Append(allLines[j]).Append("\r\n");
                 }
             }
             iMax = cmdRetList.Count;

@@ -9,11 +9,9 @@ using DeviceCommon.Tools;
 using DevComponents.DotNetBar;
 using DeviceCommon;
 using DeviceCommon.Model;
-using dotNetBar.FormFactory;
 using dotNetBar.FormDesign;
 using dotNetBar.Form;
 using TordeRen;
-using TordeRen.Exception;
 using dotNetBar.Service;
 using System.ComponentModel;
 using log4net;
@@ -363,7 +361,7 @@ namespace dotNetBar
             FileOperation.SaveLog(defaultDevice, "***");
             // The peer's log is saved only for a joint (UNION) IPsec check, and that depends on a
             // flag set by an earlier analysis.
-            if (CommonData.IPSEC_TYPE_FLAG == CommonData.IPSEC_TYPE.UNION)
+            if (CommonData.IPSEC_TYPE_FLAG == CommonData.IPSEC_TYPE.IPSEC_UNION)
             {
                 FileOperation.SaveLog(oppositeDevice, "***");
             }
@@ -471,7 +469,7 @@ namespace dotNetBar
             diagnosticLoading(true);
             if (logFiles == null)
             {
-                if (CommonData.IPSEC_TYPE_FLAG == CommonData.IPSEC_TYPE.UNION)
+                if (CommonData.IPSEC_TYPE_FLAG == CommonData.IPSEC_TYPE.IPSEC_UNION)
                 {
                     // For a joint check the two newest files are analysed, which are expected to
                     // be the two logs saved just above.
@@ -542,11 +540,11 @@ namespace dotNetBar
                 for (int index =0;index < logFiles.Count; index++)
                 {
                     string logType = commonLogAnalyze.findLogType(logFiles[index]);
-                    if (logType.Equals(CommonData.IPSEC_TYPE.SITE.ToString()))
+                    if (logType.Equals(CommonData.IPSEC_TYPE.IPSEC_HQ.ToString()))
                     {
                         siteIndex = index;
                     }
-                    else if (logType.Equals(CommonData.IPSEC_TYPE.BRANCH.ToString()))
+                    else if (logType.Equals(CommonData.IPSEC_TYPE.IPSEC_BRANCH.ToString()))
                     {
                         branchIndex = index;
                     }
@@ -555,7 +553,7 @@ namespace dotNetBar
                 if (siteIndex != -1 && ! branchIndex.Equals(-1))
                 {
                     //设置ipsec联合诊断的故障场景
-                    CommonData.IPSEC_TYPE_FLAG = CommonData.IPSEC_TYPE.UNION;
+                    CommonData.IPSEC_TYPE_FLAG = CommonData.IPSEC_TYPE.IPSEC_UNION;
                     // 创建联合诊断的LogAnalyzeModel
                     LogAnalyzeModel union = new LogAnalyzeModel();
                     // The union model holds the site's commands as its own and the branch's

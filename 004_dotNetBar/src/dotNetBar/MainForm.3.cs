@@ -18,11 +18,11 @@ namespace dotNetBar
     {
         private void ARModule_Click_1(object sender, EventArgs e)
         {
-            clickModule(sender, CommonData.CollectFunctionType.ArGeneralCollect);
+            clickModule(sender, CommonData.CollectFunctionType.ORIGINAL);
         }
         private void infoCollectModule_Click_1(object sender, EventArgs e)
         {
-            clickModule(sender, CommonData.CollectFunctionType.ArFatInfoCollect);
+            clickModule(sender, CommonData.CollectFunctionType.APP_IDENTIFY);
         }
 
         #region 定义方法
@@ -31,25 +31,25 @@ namespace dotNetBar
         {
             // Address rules change only when the fault is on another terminal and a collect module
             // has been chosen; otherwise the input stays as it was.
-            if (noPCRadio.Checked && CommonData.ButtonFunctionType != CommonData.CollectFunctionType.None)
+            if (noPCRadio.Checked && CommonData.ButtonFunctionType != CommonData.CollectFunctionType.NO_CHOOSE)
             {
                 switch (CommonData.ButtonFunctionType)
                 {
-                    case CommonData.CollectFunctionType.WifiCardCollect:
+                    case CommonData.CollectFunctionType.RACUNRULED_CARD:
                         validatorType(VALIDATOR_TYPE.MAC);
                         break;
-                    case CommonData.CollectFunctionType.WifiNotOnlineCollect:
+                    case CommonData.CollectFunctionType.THIN_AP_WIFI:
                         validatorType(VALIDATOR_TYPE.IP_AND_MAC);
                         break;
                     case CommonData.CollectFunctionType.ThinFatNotOnLineCollect:
                         validatorType(VALIDATOR_TYPE.IP_AND_MAC);
                         break;
-                    case CommonData.CollectFunctionType.ThinAPNotOnLineCollect:
+                    case CommonData.CollectFunctionType.THIN_AP_NOT_ONLINE:
                         // This scenario needs the terminal MAC plus the AP address, so the extra
                         // AP IP input is shown too.
                         validatorType(VALIDATOR_TYPE.MAC, true);
                         break;
-                    case CommonData.CollectFunctionType.FatInfoCollect:
+                    case CommonData.CollectFunctionType.FAT_AP:
                         // FatInfoCollect needs no terminal address, so the input and both
                         // validators are hidden.
                         validatorType(VALIDATOR_TYPE.NO_VALIDATOR);
@@ -237,15 +237,19 @@ namespace dotNetBar
         }
         #endregion
         /// <summary>
-        /// A pending evaluation replaces the exit prompt, and in that path closing is never
-        /// cancelled. "Close" is logged even when the user cancels the exit.
+        /// A pending evaluation replaces the exit prompt; accepting it cancels the close and opens
+        /// the evaluate tab. "Close" is logged even when the user cancels the exit.
         /// </summary>
         private void FrmMain_FormClosing(object sender, FormClosingEventArgs e)
         {
             bool flag = isEvaleate();
             if (flag)
             {
-                new EvaluateService().confirmEvaluate();
+                e.Cancel = new EvaluateService().confirmEvaluate();
+                if (e.Cancel)
+                {
+                    evaluateEnterBtn_Click(sender, e);
+                }
             }
             else
             {
@@ -439,7 +443,7 @@ namespace dotNetBar
         }
         private void pleaseChoose_Click(object sender, EventArgs e)
         {
-            clickModule(sender, CommonData.CollectFunctionType.None);
+            clickModule(sender, CommonData.CollectFunctionType.NO_CHOOSE);
         }
         #endregion
         #region 
@@ -695,22 +699,22 @@ namespace dotNetBar
         }
         private void notNetModule_Click(object sender, EventArgs e)
         {
-            clickModule(sender, CommonData.CollectFunctionType.NotNetCollect);
+            clickModule(sender, CommonData.CollectFunctionType.NOT_NET);
         }
 
         private void evdoModule_Click(object sender, EventArgs e)
         {
-            clickModule(sender, CommonData.CollectFunctionType.EVDOCollect);
+            clickModule(sender, CommonData.CollectFunctionType.EVDO);
         }
 
         private void IPSECUnionModule_Click(object sender, EventArgs e)
         {
-            clickModule(sender, CommonData.CollectFunctionType.IPSecUnionCollect);
+            clickModule(sender, CommonData.CollectFunctionType.IPSEC);
         }
 
         private void portMapModule_Click(object sender, EventArgs e)
         {
-            clickModule(sender, CommonData.CollectFunctionType.PortMapCollect);
+            clickModule(sender, CommonData.CollectFunctionType.PORT_MAP);
         }
         /// <summary>
         /// 添加分部设备对端

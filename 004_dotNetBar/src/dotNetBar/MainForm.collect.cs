@@ -18,10 +18,6 @@ using log4net;
 using DeviceCommon.Tools;
 using dotNetBar.Form;
 using System.Diagnostics;
-using DeviceCommon.Model.Api;
-using DeviceCommon.Model.Entity.dto;
-using DeviceCommon.Utils.Http;
-using dotNetBar.FormDesign.ActiveReport;
 using EVDO;
 
 namespace dotNetBar
@@ -364,7 +360,7 @@ namespace dotNetBar
             {
                 // The clone is used so that each login attempt gets its own tcpClient and status
                 // without overwriting the main device.
-                DeviceModel tryDM = DeviceCommon.Util.cloneObject(dm);
+                DeviceModel tryDM = Util.cloneObject(dm);
                 ConnectTest conn = new ConnectTest(tryDM, 30);
                 tryDM = conn.ConnectDeviceInfo2(false, tryDM, false);
                 if (tryDM.Status == 1 && tryDM.tcpClient.Connected)
@@ -401,8 +397,8 @@ namespace dotNetBar
         {
             bool ipsecVpn = false;
 
-            // The terminal scenario uses the opposite-end panel in place of the terminal panel.
-            if (CommonData.ButtonFunctionType.Equals(CommonData.CollectFunctionType.TERMINAL))
+            // The IPsec scenario uses the opposite-end panel in place of the terminal panel.
+            if (CommonData.ButtonFunctionType.Equals(CommonData.CollectFunctionType.IPSEC))
             {
                 ipsecVpn = true;
             }
@@ -778,7 +774,7 @@ namespace dotNetBar
                 // validator has to pass.
                 if (this.isPcRadio.Checked || val)
                 {
-                    if (!CommonData.ButtonFunctionType.Equals(CommonData.CollectFunctionType.DEFAULT))
+                    if (!CommonData.ButtonFunctionType.Equals(CommonData.CollectFunctionType.NO_CHOOSE))
                     {
                         Util.operateRecord("采集" + CommonData.ButtonFunctionType);
                         prepareCollect();
@@ -817,7 +813,7 @@ namespace dotNetBar
         {
             if (noPCRadio.Checked)
             {
-                if (CommonData.ButtonFunctionType == CommonData.CollectFunctionType.TERMINAL)
+                if (CommonData.ButtonFunctionType == CommonData.CollectFunctionType.IPSEC)
                 {
                     // Both ends are always checked, so the user sees a hint for each bad address.
                     // The panel for each failing field is expanded.
@@ -1110,7 +1106,7 @@ namespace dotNetBar
         #region fat信息采集
         private void fatInfoCollectModule_Click_1(object sender, EventArgs e)
         {
-            clickModule(sender, CommonData.CollectFunctionType.FAT);
+            clickModule(sender, CommonData.CollectFunctionType.FAT_AP);
 
         }
         #endregion
@@ -1118,22 +1114,22 @@ namespace dotNetBar
         //对瘦AP模块和对集中转发详情模块的逻辑添加
         private void thin_CompositeCollectModule_Click(object sender, EventArgs e)
         {
-            clickModule(sender, CommonData.CollectFunctionType.THIN);
+            clickModule(sender, CommonData.CollectFunctionType.RAC_COMPOSITE);
         }
         //对WLAN瘦分离架构的逻辑进行添加
         private void thinWifiCollectModule_Click_1(object sender, EventArgs e)
         {
-            clickModule(sender, CommonData.CollectFunctionType.WLAN);
+            clickModule(sender, CommonData.CollectFunctionType.THIN_AP_WIFI);
         }
 
         private void thinAPNotOnLineModule_Click_1(object sender, EventArgs e)
         {
-            clickModule(sender, CommonData.CollectFunctionType.THINAP);
+            clickModule(sender, CommonData.CollectFunctionType.THIN_AP_NOT_ONLINE);
         }
 
         private void racCompositeCollectModule_Click_1(object sender, EventArgs e)
         {
-            clickModule(sender, CommonData.CollectFunctionType.ORC);
+            clickModule(sender, CommonData.CollectFunctionType.RACUNRULED_CARD);
         }
     }
 }

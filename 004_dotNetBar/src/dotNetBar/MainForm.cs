@@ -8,7 +8,6 @@ using DeviceCommon.Tools;
 using TordeRen.Form;
 using TordeRen.Tools;
 using log4net;
-using NotNet.Model;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -813,7 +812,7 @@ namespace dotNetBar
 					this.addDeviceBtn.Text = "添加";
 					this.addDeviceBtn.Enabled = true;
 				}
-				CommonData.DEVICE_SOURCE_RECORD = CommonData.DEVICE_SOURCE.加入设备;
+				CommonData.DEVICE_SOURCE_RECORD = CommonData.DEVICE_SOURCE.ADD_DEVICE;
 				Util.operateRecord("添加设备");
 				return;
 			}
@@ -854,17 +853,17 @@ namespace dotNetBar
 
 		private void fatInfoCollectModule_Click(object sender, EventArgs e)
 		{
-			this.clickModule(sender, CommonData.CollectFunctionType.PC与AP组网中信息采集);
+			this.clickModule(sender, CommonData.CollectFunctionType.FAT_AP);
 		}
 
 		private void infoCollectModule_Click(object sender, EventArgs e)
 		{
-			this.clickModule(sender, CommonData.CollectFunctionType.FIT组网中信息采集);
+			this.clickModule(sender, CommonData.CollectFunctionType.RAC_COMPOSITE);
 		}
 
 		public void chooseModuleText(object sender)
 		{
-			this.clickModule(sender, CommonData.CollectFunctionType.请选择);
+			this.clickModule(sender, CommonData.CollectFunctionType.NO_CHOOSE);
 		}
 
 		/// <summary>
@@ -883,9 +882,9 @@ namespace dotNetBar
 			if (!buttonItem.Text.Equals("请选择"))
 			{
 				this.changeExpand(this.troubleExpandPanel, false);
-				// The terminal panel is expanded for every scenario except complete network loss,
-				// which uses the opposite-end panel instead (see expandPanelState).
-				if (CommonData.ButtonFunctionType != CommonData.CollectFunctionType.完全断网)
+				// The terminal panel is expanded for every scenario except IPsec, which uses the
+				// opposite-end panel instead (see expandPanelState).
+				if (CommonData.ButtonFunctionType != CommonData.CollectFunctionType.IPSEC)
 				{
 					this.changeExpand(this.terminalExpandPanel, true);
 				}
@@ -894,13 +893,12 @@ namespace dotNetBar
 		}
 
 		/// <summary>
-		/// Complete network loss shows the opposite-end panel. Every other scenario shows the
-		/// terminal panel.
+		/// IPsec shows the opposite-end panel. Every other scenario shows the terminal panel.
 		/// </summary>
 		public void expandPanelState()
 		{
 			CommonData.CollectFunctionType buttonFunctionType = CommonData.ButtonFunctionType;
-			if (buttonFunctionType != CommonData.CollectFunctionType.完全断网)
+			if (buttonFunctionType != CommonData.CollectFunctionType.IPSEC)
 			{
 				this.terminalOrOppositePanel(false, true);
 				return;
@@ -936,12 +934,12 @@ namespace dotNetBar
 			CommonData.TROUBLE_IP = "";
 			CommonData.TROUBLE_MAC = "";
 			CommonData.OPEN_DEBUG = false;
-			CommonData.IPSEC_TYPE_FLAG = CommonData.IPSEC_TYPE.其他;
+			CommonData.IPSEC_TYPE_FLAG = CommonData.IPSEC_TYPE.NO_CHOOSE;
 			CommonData.DEVICE_NUM = 0;
 			CommonData.STOP_UNEXPECTED = false;
 			CommonData.LOCAL_OVER = false;
 			CommonData.NET_OVER_NUM = 0;
-			CommonData.IPSEC_TYPE_FLAG = CommonData.IPSEC_TYPE.其他;
+			CommonData.IPSEC_TYPE_FLAG = CommonData.IPSEC_TYPE.NO_CHOOSE;
 		}
 
 		/// <summary>

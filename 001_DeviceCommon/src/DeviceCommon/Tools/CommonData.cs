@@ -11,7 +11,10 @@ namespace DeviceCommon.Tools
         public enum DIAGNOSTICS_VERSION
         {
             NBR10 = 1,
-            NBR11 = 2
+            NBR11 = 2,
+            EVDO = 3,
+            LMBAS = 4,
+            FE = 5
         }
 
         //标志是否有诊断
@@ -76,7 +79,10 @@ namespace DeviceCommon.Tools
             RAC_COMPOSITE = 8,   //RAC复合型
             RACUNRULED_CARD = 9,     //RAC不规则卡
             THIN_AP_WIFI = 10,     //Thin AP WIFI
-            THIN_AP_NOT_ONLINE = 11     //Thin AP 不在线
+            THIN_AP_NOT_ONLINE = 11,     //Thin AP 不在线
+            COLLE_AC = 12,     //AC信息收集
+            EG = 13,     //其他故障
+            ThinFatNotOnLineCollect = 14     //瘦胖AP不在线
         }
                
 
@@ -85,7 +91,8 @@ namespace DeviceCommon.Tools
         { 
             HISTORY,  //历史记录
             ADD_DEVICE,  //新增设备
-            NO_FIND       //未找到
+            NO_FIND,       //未找到
+            FROM_OPPOSITE_HISTORY  //对端设备
         }
 
         //在完成页面是选择什么原因打开日志页面的
