@@ -376,10 +376,10 @@ namespace dotNetBar
         /// <param name="dm"></param>
         public void createLogName(DeviceModel dm)
         {
-            // The seed is only the current second (0 to 59), so two names made in the same second
-            // get the same three-digit suffix. A name looks like "yyyyMMddHHmmss-" plus three
+            // A random seed per name, so the two devices of an IPsec collection, named in the same
+            // second, get different names. A name looks like "yyyyMMddHHmmss-" plus three
             // digits from 0 to 9, for example a 14-digit stamp followed by "-407".
-            Random ran = new Random(DateTime.Now.Second);
+            Random ran = new Random(Guid.NewGuid().GetHashCode());
             dm.logName = string.Format("{0}-{1}{2}{3}", DateTime.Now.ToString("yyyyMMddHHmmss"), ran.Next(10), ran.Next(10), ran.Next(10));
         }
         
@@ -574,7 +574,7 @@ namespace dotNetBar
                         diagnosticsTabStrip.Tabs[logFiles.Count].Tag = union;
                     }
                     this.Invoke(new MethodInvoker(() => VEMDTabStrip.Visible = true));
-                    this.Invoke(new MethodInvoker(() => diagnosticsTabStrip.Visible = false));
+                    this.Invoke(new MethodInvoker(() => diagnosticsTabStrip.Visible = true));
                     return union;
                 }
                 // With two or more logs but no site/branch pair, both tab strips are shown and the

@@ -290,7 +290,6 @@ namespace dotNetBar
             this.superTabControl.Controls.Add(this.superTabControlPanel3);
             this.superTabControl.Dock = DockStyle.Fill;
             this.superTabControl.Tabs.AddRange(new SuperTabItem[] { this.collectTabItem, this.evaluateTabItem, this.engineerTabItem });
-            this.superTabControl.SelectedTab = this.collectTabItem;
             // collectTabItem
             this.collectTabItem.AttachedControl = this.superTabControlPanel1;
             this.collectTabItem.Text = "故障采集与诊断";
@@ -384,8 +383,6 @@ namespace dotNetBar
             iconGraphics.DrawLine(new Pen(Color.Red, 3F), 4, 4, 15, 15);
             iconGraphics.DrawLine(new Pen(Color.Red, 3F), 15, 4, 4, 15);
             iconGraphics.Dispose();
-            this.deletePic.Location = new Point(400, 13);
-            this.deletePic.Size = new Size(20, 20);
             this.deletePic.Visible = false;
             this.linkLabel1.AutoSize = true;
             this.linkLabel1.Location = new Point(420, 14);

@@ -593,7 +593,7 @@ namespace dotNetBar
             List<DeviceModel> list = new List<DeviceModel>();
             if (fromFile)
             {
-                if (!File.Exists(StrDeviceXML))
+                if (!File.Exists(Application.StartupPath + "\\" + StrDeviceXML))
                 {
                     return;
                 }
@@ -601,7 +601,7 @@ namespace dotNetBar
                 {
                     // Reloading from file replaces listDevice entirely, discarding in-memory
                     // changes that were not saved.
-                    listDevice = XMLSerializer.DeSerialize<List<DeviceModel>>(StrDeviceXML);
+                    listDevice = XMLSerializer.DeSerialize<List<DeviceModel>>(Application.StartupPath + "\\" + StrDeviceXML);
                 }
                 catch (Exception ex)
                 {
@@ -848,13 +848,11 @@ namespace dotNetBar
                 }
                 else
                 {
-                    // When the AP IP field is visible, its result overwrites the result for the
-                    // IP/MAC field, so a failure in the first field is lost if the second one
-                    // passes.
+                    // When the AP IP field is visible, both fields have to pass.
                     val = superValidator1.Validate(IPAndMacInput);
                     if (APIPInput.Visible)
                     {
-                        val = superValidator1.Validate(APIPInput);
+                        val = superValidator1.Validate(APIPInput) && val;
                     }
                     if (!val)
                     {
@@ -898,13 +896,13 @@ namespace dotNetBar
             List<DeviceModel> deviceList = new List<DeviceModel>();
             if (fromFile)
             {
-                if (!File.Exists(StrDeviceXML))
+                if (!File.Exists(Application.StartupPath + "\\" + StrDeviceXML))
                 {
                     return null;
                 }
                 try
                 {
-                    listDevice = XMLSerializer.DeSerialize<List<DeviceModel>>(StrDeviceXML);
+                    listDevice = XMLSerializer.DeSerialize<List<DeviceModel>>(Application.StartupPath + "\\" + StrDeviceXML);
                 }
                 catch (Exception ex)
                 {
@@ -990,8 +988,10 @@ namespace dotNetBar
                 string[] hDevice = historyDeviceBox.Text.Split(new char[] { ':' });
                 if (hDevice.Length > 1 && DelDeviceListAndXML(hDevice))
                 {
-                    historyDeviceBox.Items.RemoveAt(selectIndex / historyDeviceBox.ItemHeight);
+                    // The placeholder is selected first: on Mono, removing the selected item raises
+                    // SelectedIndexChanged with no item selected.
                     historyDeviceBox.SelectedIndex = 0;
+                    historyDeviceBox.Items.RemoveAt(selectIndex / historyDeviceBox.ItemHeight);
                     return true;
                 }
             };

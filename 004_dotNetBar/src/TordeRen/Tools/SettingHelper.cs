@@ -1,35 +1,36 @@
-using System.Configuration;
+using System;
+using System.Xml;
 
 namespace TordeRen.Tools
 {
     /// <summary>
-    /// 读写程序自身 exe.config 中的 appSettings
+    /// 读写程序自身 exe.config 中的 appSettings。直接读写配置文件，文件中的其他内容原样保留，
+    /// 读到的总是最新写入的值（ConfigurationManager.AppSettings 是启动时的缓存）
     /// </summary>
     public class SettingHelper
     {
-        /// <summary>
-        /// 从配置文件读取，不用 ConfigurationManager.AppSettings 的缓存，读到的是最新写入的值
-        /// </summary>
         public static string ReadSetting(string key)
         {
-            KeyValueConfigurationElement setting = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings[key];
-            return setting == null ? null : setting.Value;
+            XmlDocument xdoc = new XmlDocument();
+            xdoc.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+            XmlElement add = (XmlElement)xdoc.SelectSingleNode("/configuration/appSettings/add[@key='" + key + "']");
+            return add == null ? null : add.GetAttribute("value");
         }
 
         public static void AddUpdateAppSettings(string key, string value)
         {
-            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            KeyValueConfigurationCollection settings = config.AppSettings.Settings;
-            if (settings[key] == null)
+            string config = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
+            XmlDocument xdoc = new XmlDocument();
+            xdoc.Load(config);
+            XmlElement add = (XmlElement)xdoc.SelectSingleNode("/configuration/appSettings/add[@key='" + key + "']");
+            if (add == null)
             {
-                settings.Add(key, value);
+                add = xdoc.CreateElement("add");
+                add.SetAttribute("key", key);
+                xdoc.SelectSingleNode("/configuration/appSettings").AppendChild(add);
             }
-            else
-            {
-                settings[key].Value = value;
-            }
-            config.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection(config.AppSettings.SectionInformation.Name);
+            add.SetAttribute("value", value);
+            xdoc.Save(config);
         }
     }
 }

@@ -107,9 +107,10 @@ namespace dotNetBar.Function
                     received.Remove(0, length);
                     return new KeyValuePair<int, string>(key, text.Substring(0, length));
                 }
-                if (more && text.EndsWith(MORE))
+                int page = more ? text.LastIndexOf(MORE, StringComparison.Ordinal) : -1;
+                if (page >= 0 && text.Substring(page + MORE.Length).Trim().Length == 0)
                 {
-                    received.Remove(text.Length - MORE.Length, MORE.Length);
+                    received.Remove(page, text.Length - page);
                     Write(" ");
                 }
                 if (DateTime.Now > end || !Read(end))

@@ -32,7 +32,6 @@ namespace dotNetBar.Function
             ShowInTaskbar = false;
             TopMost = true;
             Font = new Font("Microsoft YaHei", 9F);
-            ClientSize = new Size(520, 250);
 
             LabelX reason = new LabelX();
             reason.Font = new Font(Font, FontStyle.Bold);
@@ -42,18 +41,19 @@ namespace dotNetBar.Function
             Controls.Add(reason);
 
             detail = detail.Trim();
+            ClientSize = new Size(520, detail.Length > 0 ? 250 : 110);
             if (detail.Length > 0)
             {
                 LabelX advice = new LabelX();
                 advice.Text = "建议：\r\n" + detail;
-                advice.SetBounds(20, 60, 480, 135);
+                advice.SetBounds(20, 55, 480, 140);
                 Controls.Add(advice);
             }
 
             ButtonX ok = new ButtonX();
             ok.Text = "确定";
             ok.DialogResult = DialogResult.OK;
-            ok.SetBounds(410, 205, 90, 30);
+            ok.SetBounds(410, ClientSize.Height - 45, 90, 30);
             Controls.Add(ok);
             AcceptButton = ok;
             ShowDialog();
