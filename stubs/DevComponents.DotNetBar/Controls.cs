@@ -21,6 +21,51 @@ namespace DevComponents.DotNetBar
 
     public class PanelEx : Panel
     {
+        public PanelEx()
+        {
+            VerticalScroll = new VerticalScrollRange(this);
+        }
+
+        /// <summary>Vertical scrolling as on Windows: Value never scrolls past the content.</summary>
+        public new VerticalScrollRange VerticalScroll { get; }
+
+        protected override void OnLayout(LayoutEventArgs levent)
+        {
+            base.OnLayout(levent);
+            if (AutoScroll)
+            {
+                // Mono sizes the scroll range from where the children were before this layout
+                // moved them: measure again, then keep the view within the new range.
+                base.OnLayout(levent);
+                VerticalScroll.Value = -AutoScrollPosition.Y;
+            }
+        }
+    }
+
+    public class VerticalScrollRange
+    {
+        private readonly ScrollableControl owner;
+
+        internal VerticalScrollRange(ScrollableControl owner)
+        {
+            this.owner = owner;
+        }
+
+        public int Minimum
+        {
+            get { return owner.VerticalScroll.Minimum; }
+        }
+
+        public int Maximum
+        {
+            get { return owner.VerticalScroll.Maximum; }
+        }
+
+        public int Value
+        {
+            get { return -owner.AutoScrollPosition.Y; }
+            set { owner.AutoScrollPosition = new Point(-owner.AutoScrollPosition.X, value); }
+        }
     }
 
     public class ExpandableSplitter : Splitter

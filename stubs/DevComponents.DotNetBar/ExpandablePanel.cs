@@ -1,4 +1,5 @@
 // Stand-in for the DevComponents DotNetBar ExpandablePanel: a panel with a title bar that collapses it to that bar.
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -14,7 +15,14 @@ namespace DevComponents.DotNetBar
         public ExpandablePanel()
         {
             SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
-            Padding = new Padding(0, TitleHeight, 0, 0);
+        }
+
+        /// <summary>The body below the title bar. While collapsed it keeps the expanded height, so the
+        /// children stay laid out at full size out of sight (Mono does not draw controls that were
+        /// squeezed to height 0 when they grow again).</summary>
+        public override Rectangle DisplayRectangle
+        {
+            get { return new Rectangle(0, TitleHeight, ClientSize.Width, Math.Max(0, (expanded ? Height : expandedHeight) - TitleHeight)); }
         }
 
         public string TitleText

@@ -1,16 +1,12 @@
 namespace DeviceCommon
 {
-    public class FullVersionModel
+    /// <summary>
+    /// 服务端的新版本信息加上本机的旧版本和启动程序名，写入 tmpVersion.xml 交给升级程序
+    /// </summary>
+    public class FullVersionModel : VersionModel
     {
-        public string DownladUrl { get; set; }
-        public string MD5 { get; set; }
-        public string NewExternalVersion { get; set; }
-        public int NewInternalVersion { get; set; }
         public string OldExternalVersion { get; set; }
         public int OldInternalVersion { get; set; }
         public string StartAPP { get; set; }
-        public string UpgradeDownladUrl { get; set; }
-        public string UpgradeInternalVersion { get; set; }
-        public string UpgradeMD5 { get; set; }
     }
 }

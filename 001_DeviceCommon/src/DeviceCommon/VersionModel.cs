@@ -1,5 +1,8 @@
 namespace DeviceCommon
 {
+    /// <summary>
+    /// 日志服务返回的最新版本信息
+    /// </summary>
     public class VersionModel
     {
         public string DownladUrl { get; set; }

@@ -628,6 +628,8 @@ namespace dotNetBar
             this.progressPanel.Controls.Add(this.tsslCollectProgress);
             this.progressPanel.Dock = DockStyle.Top;
             this.progressPanel.Size = new Size(900, 30);
+            // the code never updates proBarCollect: each device gets its own progress row in collectPanel
+            this.progressPanel.Visible = false;
             this.proBarCollect.Location = new Point(10, 5);
             this.proBarCollect.Size = new Size(400, 20);
             this.tsslCollectProgress.AutoSize = true;

@@ -140,7 +140,7 @@ namespace TordeRen.Form
             // 
             this.resultTableLayoutPanel.BackColor = System.Drawing.Color.WhiteSmoke;
             this.resultTableLayoutPanel.ColumnCount = 1;
-            this.resultTableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 996F));
+            this.resultTableLayoutPanel.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
             this.resultTableLayoutPanel.Controls.Add(this.lbeSuggest, 0, 2);
             this.resultTableLayoutPanel.Controls.Add(this.lbeInfo, 0, 4);
             this.resultTableLayoutPanel.Controls.Add(this.infoPanel, 0, 5);
