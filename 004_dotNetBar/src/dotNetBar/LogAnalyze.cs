@@ -594,7 +594,7 @@ namespace dotNetBar
             logModel = GetLogAnalyzeModelByText(logModel);
             // TrimEnd takes a set of characters, not a suffix. Any trailing '.', 't' or 'x' is
             // stripped, so "test.txt" becomes "tes".
-            logModel.LogName = logModel.FullPath.Substring(logModel.FullPath.LastIndexOf('\\') + 1).TrimEnd(".txt".ToCharArray());
+            logModel.LogName = Path.GetFileName(logModel.FullPath).TrimEnd(".txt".ToCharArray());
             return logModel;
         }
 
