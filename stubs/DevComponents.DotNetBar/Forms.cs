@@ -25,10 +25,10 @@ namespace DevComponents.DotNetBar
     }
 
     public enum eToastPosition { TopLeft, TopCenter, TopRight, MiddleLeft, MiddleCenter, MiddleRight, BottomLeft, BottomCenter, BottomRight }
-    public enum eToastGlowColor { None, Blue, Red, Green, Orange }
-    public enum eButtonColor { Blue, BlueOrb, Orange, OrangeWithBackground }
-    public enum eDotNetBarStyle { Office2007, Metro, StyleManagerControlled }
-    public enum eCornerType { Inherit, Square, Rounded }
+    public enum eToastGlowColor { Blue }
+    public enum eButtonColor { Blue, BlueOrb }
+    public enum eDotNetBarStyle { StyleManagerControlled }
+    public enum eCornerType { Square }
 
     public class RoundRectangleShapeDescriptor
     {

@@ -30,10 +30,9 @@ namespace DevComponents.DotNetBar
                 Image = image,
                 ImageAlign = ContentAlignment.MiddleLeft
             };
-            Color glow = GlowColor(glowColor);
             toast.Paint += (s, e) =>
             {
-                using (Pen pen = new Pen(glow, 3))
+                using (Pen pen = new Pen(Color.DodgerBlue, 3))
                 {
                     e.Graphics.DrawRectangle(pen, 1, 1, toast.Width - 3, toast.Height - 3);
                 }
@@ -55,18 +54,6 @@ namespace DevComponents.DotNetBar
                 font.Dispose();
             };
             timer.Start();
-        }
-
-        private static Color GlowColor(eToastGlowColor glowColor)
-        {
-            switch (glowColor)
-            {
-                case eToastGlowColor.Blue: return Color.DodgerBlue;
-                case eToastGlowColor.Red: return Color.Red;
-                case eToastGlowColor.Green: return Color.LimeGreen;
-                case eToastGlowColor.Orange: return Color.Orange;
-                default: return Color.FromArgb(64, 64, 64);
-            }
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
@@ -23,10 +22,6 @@ namespace Upgrade
         /// </summary>
         public static void UnZip(string zipPath, string targetDir, string password, bool overwrite, bool deleteZip)
         {
-            if (!string.IsNullOrEmpty(password))
-            {
-                throw new NotSupportedException("不支持加密的升级包");
-            }
             zipPath = zipPath.Replace('\\', Path.DirectorySeparatorChar);
             if (string.IsNullOrEmpty(targetDir))
             {
