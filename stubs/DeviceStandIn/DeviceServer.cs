@@ -171,7 +171,9 @@ namespace DeviceStandIn
                         enabled = true;
                         continue;
                     }
-                    Write("\r\n" + (device.Answer(command) ?? "% Unknown command."));
+                    string answer = device.Answer(command) ?? "% Unknown command.";
+                    // a command with no output is followed by the prompt straight away
+                    if (answer.Length > 0) Write("\r\n" + answer);
                 }
             }
 

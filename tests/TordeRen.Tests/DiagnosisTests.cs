@@ -86,23 +86,29 @@ namespace TordeRen.Tests
         }
 
         [Fact]
-        public void HeadOfficeAndBranchLogsTogetherGiveTheJointPreSharedKeyFinding()
+        public void HeadOfficeAndBranchLogsGiveTheJointFindingWhateverSceneIsImportedLast()
         {
-            // identifyIpsecUnion: the head-office log's commands are the union's own, the branch's the opposite ones
-            List<string> files = new List<string> { path("ipsec_branch.txt"), path("ipsec_hq.txt") };
-            List<LogAnalyzeModel> logs = files.Select(f => analyze(Path.GetFileName(f))).ToList();
-            logs.ForEach(l => diagnose(l));
-            int hq = files.FindIndex(f => new CommonLogAnalyze().findLogType(f) == CommonData.IPSEC_TYPE.IPSEC_HQ.ToString());
-            int branch = files.FindIndex(f => new CommonLogAnalyze().findLogType(f) == CommonData.IPSEC_TYPE.IPSEC_BRANCH.ToString());
-            LogAnalyzeModel union = new LogAnalyzeModel();
-            union.CommandListQuery.Add(logs[hq].CommandListQuery);
-            union.OppositeCommandListQuery.Add(logs[branch].CommandListQuery);
-            CommonData.IPSEC_TYPE_FLAG = CommonData.IPSEC_TYPE.IPSEC_UNION;
+            // imported together as MainForm.loadLogAnalyze does, another scene's log picked last
+            List<string> files = new List<string> { path("ipsec_branch.txt"), path("ipsec_hq.txt"), path("notnet.txt") };
+            using (MainForm form = new MainForm())
+            {
+                IntPtr handle = form.Handle;
+                List<LogAnalyzeModel> logs = files.Select(form.fillLogModel).ToList();
+                Assert.Equal(CommonData.CollectFunctionType.NOT_NET, CommonData.ButtonFunctionType);
+                LogAnalyzeModel union = form.identifyIpsecUnion(files, logs);
+                Assert.Equal("1.1.1.10", CommonData.DEFAULT_IP);
+                Assert.Equal(new double[] { 17 }, union.DiagnostictsModelList.Select(d => d.ID));
+                Assert.Equal("联合诊断：主模式第五、六个报文校验失败，两端预共享密钥不一致", union.DiagnostictsModelList[0].Result);
+            }
+        }
 
-            List<DiagnosticsModel> list = new Diagnostics(union).diagnostices();
-            Assert.Equal("1.1.1.10", CommonData.DEFAULT_IP);
-            Assert.Equal(new double[] { 17 }, list.Select(d => d.ID));
-            Assert.Equal("联合诊断：主模式第五、六个报文校验失败，两端预共享密钥不一致", list[0].Result);
+        [Fact]
+        public void InterfaceListPutsTheDroppedAndNoBufferChangesInTheirOwnColumns()
+        {
+            // "show interface" samples of GigabitEthernet 0/1 (the last is never counted): no buffer 0 -> 3, dropped 2 -> 8
+            InterfaceModel gi = analyze("portmap.txt").ListInterface.Single(i => i.InterfaceName == "GigabitEthernet 0/1");
+            Assert.Equal("6.00", gi.DropReport);
+            Assert.Equal("3.00", gi.NoBuffer);
         }
     }
 }

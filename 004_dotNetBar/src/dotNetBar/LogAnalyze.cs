@@ -439,8 +439,8 @@ namespace dotNetBar
                     {
                         // One sample is added per captured "show interface" block, and
                         // GetStepAverage later compares the samples to each other.
-                        inf.ListDropReport.Add(float.Parse(m.Groups[1].Value.Trim()));
-                        inf.ListNoBuffer.Add(float.Parse(m.Groups[2].Value.Trim()));
+                        inf.ListNoBuffer.Add(float.Parse(m.Groups[1].Value.Trim()));
+                        inf.ListDropReport.Add(float.Parse(m.Groups[2].Value.Trim()));
                         inf.ListCRCError.Add(float.Parse(m.Groups[3].Value.Trim()));
                     }
                 }

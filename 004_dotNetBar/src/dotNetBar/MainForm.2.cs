@@ -359,13 +359,15 @@ namespace dotNetBar
             if (CommonData.STOP_UNEXPECTED)
                 return;
             FileOperation.SaveLog(defaultDevice, "***");
+            string[] logs = new string[0];
             // The peer's log is saved only for a joint (UNION) IPsec check, and that depends on a
             // flag set by an earlier analysis.
             if (CommonData.IPSEC_TYPE_FLAG == CommonData.IPSEC_TYPE.IPSEC_UNION)
             {
                 FileOperation.SaveLog(oppositeDevice, "***");
+                logs = new string[] { defaultDevice.logFullPath, oppositeDevice.logFullPath };
             }
-            this.Invoke(new MethodInvoker(() => { new UpLoadFile(); }));
+            this.Invoke(new MethodInvoker(() => { new UpLoadFile(logs); }));
             this.Invoke(new MethodInvoker(() => expandeChange(EXPANDED_STATE.DIAGNOSE_CHECK)));
             loadLogAnalyze();
         }
@@ -554,6 +556,7 @@ namespace dotNetBar
                 {
                     //设置ipsec联合诊断的故障场景
                     CommonData.IPSEC_TYPE_FLAG = CommonData.IPSEC_TYPE.IPSEC_UNION;
+                    CommonData.ButtonFunctionType = CommonData.CollectFunctionType.IPSEC;
                     // 创建联合诊断的LogAnalyzeModel
                     LogAnalyzeModel union = new LogAnalyzeModel();
                     // The union model holds the site's commands as its own and the branch's

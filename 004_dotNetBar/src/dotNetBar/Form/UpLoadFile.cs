@@ -9,8 +9,8 @@ using DeviceCommon.Tools;
 namespace dotNetBar.Form
 {
     /// <summary>
-    /// 日志上传：把本次采集的日志（CommonData.LOG_NAME）连同工号、用户名、关键字上传到日志服务器，
-    /// 工程师按这三项查询。创建即以对话框显示，关闭后返回。
+    /// 日志上传：把本次采集的日志（默认 CommonData.LOG_NAME，IPSEC 联合采集为总部、分支两份）连同工号、
+    /// 用户名、关键字上传到日志服务器，工程师按这三项查询。创建即以对话框显示，关闭后返回。
     /// </summary>
     public class UpLoadFile : Office2007Form
     {
@@ -19,9 +19,11 @@ namespace dotNetBar.Form
         private TextBoxX txtKeyword = new TextBoxX();
         private LabelX lblResult = new LabelX();
         private ButtonX btnUpload = new ButtonX();
+        private string[] logs;
 
-        public UpLoadFile()
+        public UpLoadFile(params string[] logs)
         {
+            this.logs = logs.Length > 0 ? logs : new string[] { CommonData.LOG_NAME };
             Text = "日志上传";
             StartPosition = FormStartPosition.CenterScreen;
             FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -41,7 +43,7 @@ namespace dotNetBar.Form
                 Controls.Add(boxes[i]);
             }
             lblResult.SetBounds(20, 125, 360, 50);
-            lblResult.Text = "日志：" + CommonData.LOG_NAME;
+            lblResult.Text = "日志：" + string.Join("、", this.logs);
             btnUpload.Text = "上传";
             btnUpload.SetBounds(185, 185, 90, 30);
             btnUpload.Click += new EventHandler(btnUpload_Click);
@@ -58,7 +60,7 @@ namespace dotNetBar.Form
 
         private void btnUpload_Click(object sender, EventArgs e)
         {
-            if (string.IsNullOrEmpty(CommonData.LOG_NAME))
+            if (string.IsNullOrEmpty(logs[0]))
             {
                 lblResult.Text = "没有可上传的日志，请先采集日志";
             }
@@ -70,7 +72,12 @@ namespace dotNetBar.Form
             {
                 lblResult.Text = "正在上传……";
                 lblResult.Refresh();
-                DownloadModel result = LogDeal.UploadLog(txtWorkNo.Text.Trim(), txtUserID.Text.Trim(), txtKeyword.Text.Trim(), CommonData.LOG_NAME);
+                DownloadModel result = null;
+                foreach (string log in logs)
+                {
+                    result = LogDeal.UploadLog(txtWorkNo.Text.Trim(), txtUserID.Text.Trim(), txtKeyword.Text.Trim(), log);
+                    if (result.ReturnValue != 0) break;
+                }
                 lblResult.Text = result.Message;
                 btnUpload.Enabled = result.ReturnValue != 0;
             }
