@@ -118,6 +118,7 @@ namespace DeviceCommon
                 sbLog.AppendLine(ParseSingleReply(reply));
                 Thread.Sleep(1000);
             }
+            pingSender.Dispose();
 
             // On an aborted run the collected replies are dropped and nothing is appended.
             if (CommonData.STOP_UNEXPECTED)
@@ -243,6 +244,7 @@ namespace DeviceCommon
                     break;
                 }
             }
+            p.Dispose();
             sbLog.AppendLine("\r\n跟踪完成。");
             dm.logModel.pingAndTracertLog.Append(sbLog);
         }

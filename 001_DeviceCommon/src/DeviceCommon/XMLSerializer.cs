@@ -12,22 +12,24 @@ namespace DeviceCommon
     public class XMLSerializer
     {
         /// <summary>
-        /// Overwrites the file. Any exception is swallowed, so the caller cannot tell whether the
-        /// write happened.
+        /// Overwrites the file. An exception goes to the caller, so it can tell that the write
+        /// failed.
         /// </summary>
         public static void Serialize<T>(T o, string filePath)
         {
             try
             {
                 XmlSerializer xmlser = new XmlSerializer(typeof(T));
-                StreamWriter sw = new StreamWriter(filePath, false);
-                xmlser.Serialize(sw, o);
-                sw.Flush();
-                sw.Close();
+                using (StreamWriter sw = new StreamWriter(filePath, false))
+                {
+                    xmlser.Serialize(sw, o);
+                    sw.Flush();
+                    sw.Close();
+                }
             }
             catch (Exception)
             {
-               
+                throw;
             }
           
         }

@@ -35,14 +35,14 @@ namespace DeviceCommon
 
             try
             {
-                // Written to the current directory, replacing any earlier file. Save errors are
-                // ignored.
+                // Written to the current directory, replacing any earlier file. A save error goes
+                // to the caller, which then does not start the updater.
                 string fileName = Environment.CurrentDirectory + @"\tmpVersion.xml";
                 xmlDoc.Save(fileName);
             }
             catch (Exception ex)
             { 
-            
+                throw;
             }
         }
 

@@ -42,7 +42,7 @@ namespace dotNetBar
         /// <summary>
         /// This list holds Windows command-line commands for the local PC, not device commands.
         /// </summary>
-        public static string[] ArrayComdPC = new string[] { "route print", "ipconfig/all", "netsh wlan sh i", "ping {GATEWAY}", "arp –a",
+        public static string[] ArrayComdPC = new string[] { "route print", "ipconfig/all", "netsh wlan sh i", "ping {GATEWAY}", "arp -a",
                                     "ping {DNSSERVER}", "tracert {DNSSERVER}", "exitdevice" };
 
 
@@ -346,10 +346,10 @@ namespace dotNetBar
             {
                 deviceType = "BCR";
             }
-            // Only major versions 10 and 11 add a suffix. Any other version leaves the family name
-            // bare.
+            // Only major versions 10 and 11 add a suffix, and only to a known family. Any other
+            // version leaves the family name bare.
             String[] versionArray = strversion.Split(new Char[] { ' ' });
-            if (versionArray.Length > 1)
+            if (versionArray.Length > 1 && deviceType != "-1")
             {
                 String shortVersion = versionArray[1].Substring(0, 2);
                 if (string.Equals(shortVersion, "10"))

@@ -102,9 +102,9 @@ namespace dotNetBar
         public DiagnosticsModel GetResult(double id, string[] rParams = null, string[] iParams = null, string[] sParams = null)
         {
             DiagnosticsModel dm = null;
-                // The rule is looked up by its id attribute. A double such as 3.5 is written in
-                // the current culture format, so it must match the id text exactly.
-                XmlNode xmlIdNode = xmlNode.SelectSingleNode("Rule[@id='" + id + "']");
+                // The rule is looked up by its id attribute. A double such as 3.5 is written with
+                // a point whatever the culture, so it must match the id text exactly.
+                XmlNode xmlIdNode = xmlNode.SelectSingleNode("Rule[@id='" + id.ToString(System.Globalization.CultureInfo.InvariantCulture) + "']");
                 if (xmlIdNode != null)
                 {
                     dm = new DiagnosticsModel();
