@@ -251,52 +251,56 @@ namespace EVDO
             string lanDuplex = "";
             int lanno = -1;
 
-            // 特定LAN口的速度、双工模式
-            foreach (string defineLan in checklanports)
+            // The WAN ports and their flow control are checked once, whatever LAN ports are
+            // checked.
             {
                 result = ListCommand["show interface"];
                 if (!string.IsNullOrEmpty(result))
                 {
-                    // Reset to the sentinels so that values from the previous port are never
-                    // reused when this port's block does not match.
-                    lanno = -1;
-                    lanSpeed = -1;
-                    lanDuplex = "";
-                    lanNobuffer = -1;
-                    lanCrc = -1;
-
-                    // LAN口异常速度     【10】
-                    pattern = defineLan + @" ===*[\s\S]*?LAN (\d+): Speed (\d+)M, *Duplex (.+?),[\s\S]*?(\d+) no buffer[\s\S]*?(\d+) CRC[\s\S]*?===*?";
-                    mc = Regex.Matches(result, pattern);
-                    foreach (Match m1 in mc)
+                    // 特定LAN口的速度、双工模式
+                    foreach (string defineLan in checklanports)
                     {
-                        lanno = Convert.ToInt32(m1.Groups[1].Value.Trim());
-                        lanSpeed = Convert.ToInt32(m1.Groups[2].Value.Trim());
-                        lanDuplex = m1.Groups[3].Value.Trim();
-                        lanNobuffer = Convert.ToInt32(m1.Groups[4].Value.Trim());
-                        lanCrc = Convert.ToInt32(m1.Groups[5].Value.Trim());
+                        // Reset to the sentinels so that values from the previous port are never
+                        // reused when this port's block does not match.
+                        lanno = -1;
+                        lanSpeed = -1;
+                        lanDuplex = "";
+                        lanNobuffer = -1;
+                        lanCrc = -1;
 
-                        // A non-empty return means the speed, duplex, buffer or CRC values were
-                        // judged abnormal, and it carries the text to show.
-                        string lanSDN = commonDiagnostics.LanSpeedAndLanDuplexAndLanNobufferAndLancrc(lanSpeed, lanDuplex, lanNobuffer, lanCrc, lanno);
-
-                        if (!string.IsNullOrEmpty(lanSDN))
+                        // LAN口异常速度     【10】
+                        pattern = defineLan + @" ===*[\s\S]*?LAN (\d+): Speed (\d+)M, *Duplex (.+?),[\s\S]*?(\d+) no buffer[\s\S]*?(\d+) CRC[\s\S]*?===*?";
+                        mc = Regex.Matches(result, pattern);
+                        foreach (Match m1 in mc)
                         {
-                            pattern = @"LAN (\d+): Speed (\d+M), *Duplex (.+?),";
-                            mc = Regex.Matches(m1.Value, pattern);
-                            // A block holding exactly one "LAN n:" line is reported by port name
-                            // (rule 10). Several lines are reported by LAN number (rule 11).
-                            if (mc.Count == 1)
-                            {
-                                evdoAddResult(10, new string[] { defineLan, lanSDN }, new string[] { defineLan }, new string[] { defineLan });
-                            }
-                            else
-                            {
-                                evdoAddResult(11, new string[] { defineLan, lanSDN }, new string[] { defineLan }, new string[] { lanno.ToString() });
-                            }
+                            lanno = Convert.ToInt32(m1.Groups[1].Value.Trim());
+                            lanSpeed = Convert.ToInt32(m1.Groups[2].Value.Trim());
+                            lanDuplex = m1.Groups[3].Value.Trim();
+                            lanNobuffer = Convert.ToInt32(m1.Groups[4].Value.Trim());
+                            lanCrc = Convert.ToInt32(m1.Groups[5].Value.Trim());
 
-                            // Report each port at most once.
-                            break;
+                            // A non-empty return means the speed, duplex, buffer or CRC values were
+                            // judged abnormal, and it carries the text to show.
+                            string lanSDN = commonDiagnostics.LanSpeedAndLanDuplexAndLanNobufferAndLancrc(lanSpeed, lanDuplex, lanNobuffer, lanCrc, lanno);
+
+                            if (!string.IsNullOrEmpty(lanSDN))
+                            {
+                                pattern = @"LAN (\d+): Speed (\d+M), *Duplex (.+?),";
+                                mc = Regex.Matches(m1.Value, pattern);
+                                // A block holding exactly one "LAN n:" line is reported by port name
+                                // (rule 10). Several lines are reported by LAN number (rule 11).
+                                if (mc.Count == 1)
+                                {
+                                    evdoAddResult(10, new string[] { defineLan, lanSDN }, new string[] { defineLan }, new string[] { defineLan });
+                                }
+                                else
+                                {
+                                    evdoAddResult(11, new string[] { defineLan, lanSDN }, new string[] { defineLan }, new string[] { lanno.ToString() });
+                                }
+
+                                // Report each port at most once.
+                                break;
+                            }
                         }
                     }
 
@@ -464,9 +468,6 @@ namespace EVDO
                                 if (sndTotalSpeed / sndSpeed > 0.7 || recTotalSpeed / recSpeed > 0.8)
                                 {
                                     evdoAddResult(13, new string[] { strWan, sndTotalSpeed.ToString(), sndSpeed.ToString(), ssc.ToString(), recTotalSpeed.ToString(), recSpeed.ToString(), rsc.ToString() }, new string[] { strWan }, new string[] { strWan });
-                                    // This leaves the whole WAN loop, not only the match loop. The
-                                    // remaining up WAN ports get no checks 13–39 in this run.
-                                    break;
                                 }
                             }
                             #endregion
@@ -613,11 +614,10 @@ namespace EVDO
                                         }
                                         else if (CommonData.SELECT_DIAGNOSTICS_VERSION == CommonData.DIAGNOSTICS_VERSION.LMBAS)
                                         {
-                                            // This pattern is applied to the captured subscriber
-                                            // name, not to the running config. Each group captures
-                                            // a single non-space character.
-                                            pattern = @"subscriber custom-group ""(\S)"" relate ip-range (\S) (\S)";
-                                            Match hint = Regex.Match(m1.Groups[1].Value.Trim(), pattern);
+                                            // The running config gives the address range of the
+                                            // subscriber's custom group, whose name it quotes.
+                                            pattern = @"subscriber custom-group ""(" + m1.Groups[1].Value.Trim().Trim('"') + @")"" relate ip-range (\S+) (\S+)";
+                                            Match hint = Regex.Match(subResult, pattern);
                                             if (hint.Success)
                                             {
                                                 // A range with equal start and end is a single host
@@ -625,7 +625,7 @@ namespace EVDO
                                                 // module04 also suppresses.
                                                 if (hint.Groups[2].Value.Equals(hint.Groups[3].Value))
                                                 {
-                                                    evdoAddResult(38, new string[] { hint.Groups[2].Value },new string[]{dotNetBar.Util.interfaceConvertToSimple(strWan)},null);
+                                                    evdoAddResult(38, new string[] { hint.Groups[2].Value, "", strWan },new string[]{dotNetBar.Util.interfaceConvertToSimple(strWan)},new string[] { hint.Groups[2].Value, "", strWan });
                                                 }
                                                 else
                                                 {
@@ -1127,7 +1127,7 @@ namespace EVDO
                             else if (CommonData.SELECT_DIAGNOSTICS_VERSION == CommonData.DIAGNOSTICS_VERSION.LMBAS)
                             {
                                 int minClaim = bandwidthSndUsed < oDClaim ? bandwidthSndUsed : oDClaim;
-                                if (!(iNClaim <= minClaim && oUClaim <= minClaim && oGClaim <= minClaim && oMClaim <= oLClaim) || oNClaim > minClaim)
+                                if (!(oNClaim <= minClaim && oUClaim <= minClaim && oGClaim <= minClaim && oMClaim <= oLClaim) || oNClaim > minClaim)
                                 {
                                     string appResult = ListCommand["show flowrate application interface " + strInterface + " order-by pass upload desc"];
                                     if (!string.IsNullOrEmpty(appResult))
@@ -1135,7 +1135,7 @@ namespace EVDO
                                         List<string> applist1 = new List<string>();
                                         List<string> applist2 = new List<string>();
 
-                                        commonDiagnostics.appByType(appResult, new string[] { "Download-Group", "P2p_Video_Group", "Update_Group", "Unkey_Group", "P2p_Group" }, applist1, null, applist2);
+                                        commonDiagnostics.appByType(appResult, new string[] { "Download-Group", "P2p_Video_Group", "Update_Group", "Unkey_Group", "P2p_Group" }, applist1, applist2, null);
                                         evdoAddResult(36, new string[] { strInterface, commonDiagnostics.listKbps(applist1, applist2) }, new string[] { dotNetBar.Util.interfaceConvertToSimple(strInterface) }, new string[] { commonDiagnostics.listConverToString(applist1), strInterface });
                                     }
                                 }
@@ -1717,8 +1717,9 @@ namespace EVDO
 
                 isXL = Regex.IsMatch(result, pattern);
 
-                // The whole condition is true exactly when isXL is true.
-                if (isXL || (CommonData.SELECT_DIAGNOSTICS_VERSION == CommonData.DIAGNOSTICS_VERSION.LMBAS && isXL && !result.Contains("no route-auto-choose enable")))
+                // On LMBAS, line tuning also counts as off when "no route-auto-choose enable" is
+                // configured.
+                if ((CommonData.SELECT_DIAGNOSTICS_VERSION == CommonData.DIAGNOSTICS_VERSION.EVDO && isXL) || (CommonData.SELECT_DIAGNOSTICS_VERSION == CommonData.DIAGNOSTICS_VERSION.LMBAS && isXL && !result.Contains("no route-auto-choose enable")))
                 {
                     //route-auto-choose cnii GigabitEthernet 0/0 
                     pattern = @"route-auto-choose (cnii|cnc|cmcc|cernet) ((?:GigabitEthernet \d+/\d+\.*\d*)) *\r?\n";
@@ -2166,11 +2167,6 @@ namespace EVDO
                         }
                     }
                 }
-                else
-                {
-                    // 路由表没有缺省路由
-                    return;
-                }
             }
             #endregion
 
@@ -2341,10 +2337,10 @@ namespace EVDO
             result = ListCommand["show identify-application version"];
             if (!string.IsNullOrEmpty(result))
             {
-                pattern = @"Version:2017";
+                pattern = @"Version:(\d{4})";
                 m = Regex.Match(result, pattern);
-                // Rule 107 fires when the version text does not contain "Version:2017".
-                if (!m.Success)
+                // Rule 107 fires when the version text gives no library year of 2017 or later.
+                if (!m.Success || int.Parse(m.Groups[1].Value) < 2017)
                 {
                     evdoAddResult(107, null, null, null);
                 }
@@ -2476,7 +2472,8 @@ namespace EVDO
                         dicCpu.Add("5Min", five2);
                     }
                     //查看哪个最大并且取此元素的key
-                    float maxFive = dicCpu.Max(t => t.Value);   //最大值
+                    // 0 when no utilization line was read, so rule 111 is not checked.
+                    float maxFive = dicCpu.Values.DefaultIfEmpty().Max();   //最大值
                     // On a tie, the first key inserted wins, in the order 5Sec, 1Min, 5Min. The
                     // process list is then sorted by that column.
                     scd = dicCpu.Where(t => t.Value == maxFive).Select(t => t.Key).FirstOrDefault(); //最大值key string
@@ -2528,8 +2525,7 @@ namespace EVDO
             if (CommonData.SELECT_DIAGNOSTICS_VERSION == CommonData.DIAGNOSTICS_VERSION.LMBAS)
             {
                 result = commonDiagnostics.cmdList("show memory");
-                // Only one character before "%" is captured, so the rate parsed is a single digit.
-                pattern = @"(\S)% used rate";
+                pattern = @"(\S+)% used rate";
                 m = Regex.Match(result, pattern);
                 if (m.Success)
                 {
