@@ -1172,7 +1172,7 @@ namespace EVDO
                         List<string> wanlistname = new List<string>();
                         List<string> wanlist = new List<string>();
                         // 进入方向丢包处理
-                        if (commonDiagnostics.incList(iDropList) || commonDiagnostics.incList(oDropList))
+                        if (commonDiagnostics.incList(iDropList))
                         {
                             result = ListCommand["show flowrate application interface " + strInterface + " order-by pass upload desc"];
                             if (!string.IsNullOrEmpty(result))
@@ -2038,9 +2038,8 @@ namespace EVDO
                     if (m2.Success)
                     {
                         filas1 = m2.Groups[1].Value.Trim();
-                        // The character class after the interface name matches one character that
-                        // is not '!', '*' or '?'.
-                        pattern = @"![^!]*?interface (dialer " + m2.Groups[1].Value.Trim() + @")[^!*?]ip nat outside[^!]*?!";
+                        // The dialer's own block, up to its "!", must hold "ip nat outside".
+                        pattern = @"![^!]*?interface (dialer " + m2.Groups[1].Value.Trim() + @")[^!]*?ip nat outside[^!]*?!";
                         Match m3 = Regex.Match(result, pattern);
                         if (m3.Success)
                         {
@@ -2274,10 +2273,10 @@ namespace EVDO
             {
                 // IP fpm users 将Connections列排序然后在取对应的IP地址
                 List<string[]> rre2 = commonDiagnostics.tableOperate("Connections *\\r?\\n", result, 3);
-                // Sorting is by string, so "9" ranks above "10". Column 2 gives the counts and
-                // column 0 gives the matching IPs.
-                iplist = rre2.OrderByDescending(s => s[2]).Select(s => s[2]).Take(3).ToList();
-                iplist1 = rre2.OrderByDescending(s => s[2]).Select(s => s[0]).Take(3).ToList();
+                // A longer count is a larger one, so "10" ranks above "9". Column 2 gives the counts
+                // and column 0 gives the matching IPs.
+                iplist = rre2.OrderByDescending(s => s[2].Length).ThenByDescending(s => s[2]).Select(s => s[2]).Take(3).ToList();
+                iplist1 = rre2.OrderByDescending(s => s[2].Length).ThenByDescending(s => s[2]).Select(s => s[0]).Take(3).ToList();
 
             }
             //Mode02【96】当前所有session数超过总数session的80%
@@ -2533,9 +2532,9 @@ namespace EVDO
                     if (sheetOccupyMemory > 80)
                     {
                         List<string[]> sheetp = commonDiagnostics.tableOperate("Process *\\r?\\n", result, 8);
-                        // Column 6 is sorted as a string, and the top three rows give their
-                        // process name from column 7.
-                        sheetp = sheetp.OrderByDescending(t => t[6]).Take(3).ToList();
+                        // Column 6 is sorted by value (a longer number is a larger one), and the
+                        // top three rows give their process name from column 7.
+                        sheetp = sheetp.OrderByDescending(t => t[6].Length).ThenByDescending(t => t[6]).Take(3).ToList();
                         if (sheetp.Count > 0)
                         {
                             List<string> occupyMemoryProcess = new List<string>();
