@@ -44,16 +44,14 @@ namespace IPSEC.Service
             string realCryptomap;
             string[] EN20;
 
-            string syslog;
-
             #region 异常phase1状态的解决
             pattern = "";
 
             if (!string.IsNullOrEmpty(ListCommand["show crypto isakmp sa | in " + CommonData.OPPOSITE_IP 
                 + "     " + CommonData.DEFAULT_IP]))
             {
-                EN20 = ListCommand["show crypto isakmp sa | in " + CommonData.OPPOSITE_IP 
-                    + "     " + CommonData.DEFAULT_IP].Split('\n');
+                EN20 = (ListCommand["show crypto isakmp sa | in " + CommonData.OPPOSITE_IP 
+                    + "     " + CommonData.DEFAULT_IP] + "\n").Split('\n');
             }
             else
             {
@@ -84,7 +82,7 @@ namespace IPSEC.Service
                 if ("IKE_IDLE".Equals(exchangestate))
                 {
                     #region 获取IP状态
-                    result = ListCommand["show crypto stat"];
+                    result = ListCommand["show crypto stat"] ?? "";
                     pattern = CommonData.DEFAULT_IP + @"\s*" + CommonData.OPPOSITE_IP + @"\s*" + "QM_IDLE";
                     match2 = Regex.Match(result, pattern);
                     //如果有QM_IDLE，表明阶段1已经协商成功。
@@ -96,7 +94,7 @@ namespace IPSEC.Service
                     else
                     {
                         #region 阶段二ACL不匹配的情况(3个设备都要协商的隧道出现这种情况，是华为的一个BUG，华为已解决，需要重启隧道来恢复)
-                        result = ListCommand["sho log | in NO_FIT_PHASE2_PROPOSAL"];
+                        result = ListCommand["sho log | in NO_FIT_PHASE2_PROPOSAL"] ?? "";
                         pattern = @"Local:\[ " + CommonData.DEFAULT_IP + @"\] Peer:\[ " + CommonData.OPPOSITE_IP + @"\]";
                         match2 = Regex.Match(result, pattern);
                         if (match2.Success)
@@ -107,10 +105,11 @@ namespace IPSEC.Service
                         #region 阶段二ACL不匹配的情况(互备隧道出现这种情况，是华为的一个BUG，华为已解决，需要重启隧道来恢复)
                         else
                         {
-                            // The first line is skipped, so a finding needs at least two lines of
-                            // log output.
-                            EN20 = ListCommand["sho log | in %IPSEC-4-PHASE2_MATCH_ACL_FAILED: Local:[" + CommonData.DEFAULT_IP 
-                                + "] Peer:[" + CommonData.OPPOSITE_IP + "], cannot match anP acl for [chars1]"].Split('\n');
+                            // The first line is the command itself, so a finding needs at least two
+                            // lines of log output. The added line break makes a missing output, or one
+                            // with no line break, read as an empty second line.
+                            EN20 = (ListCommand["sho log | in %IPSEC-4-PHASE2_MATCH_ACL_FAILED: Local:[" + CommonData.DEFAULT_IP 
+                                + "] Peer:[" + CommonData.OPPOSITE_IP + "], cannot match anP acl for [chars1]"] + "\n").Split('\n');
                             if (!string.IsNullOrEmpty(EN20[1]))
                             {
                                 diagnosticsResult.addResult(19, null, null, null);
@@ -118,8 +117,8 @@ namespace IPSEC.Service
                             #region ISAKMP_RETRANSMIT_FAILED(从结果上来说可以理解为阶段一IKE间歇性不密切导致的原因，说明可能对端设备因为隧道质量问题导致阶段一断掉，需要重启隧道来解决)
                             else
                             {
-                                EN20 = ListCommand["sho log | in %IPSEC-4-ISAKMP_RETRANSMIT_FAILED: Local:" + CommonData.DEFAULT_IP 
-                                    + " Peer:" + CommonData.OPPOSITE_IP].Split('\n');
+                                EN20 = (ListCommand["sho log | in %IPSEC-4-ISAKMP_RETRANSMIT_FAILED: Local:" + CommonData.DEFAULT_IP 
+                                    + " Peer:" + CommonData.OPPOSITE_IP] + "\n").Split('\n');
                                 if (!string.IsNullOrEmpty(EN20[1]))
                                 {
                                     diagnosticsResult.addResult(20, null, null, null);
@@ -139,7 +138,7 @@ namespace IPSEC.Service
                 if ("MM_SR1_WI2,MM_KEY_EXCH".Equals(exchangestate))
                 {
                     //获得本端P1,即botton IP
-                    result = ListCommand["sho run | in crypto isakmp key"];
+                    result = ListCommand["sho run | in crypto isakmp key"] ?? "";
                     //检查本机是否存在与所有对端发起密钥协商匹配(0.0.0.0 0.0.0.0)
                     pattern = "crypto isakmp key.*address\\s*0.0.0.0 0.0.0.0";
                     match2 = Regex.Match(result, pattern);
@@ -151,7 +150,7 @@ namespace IPSEC.Service
                     else
                     {
                         string intf = "";
-                        result = ListCommand["sho ip int b | in " + CommonData.OPPOSITE_IP];
+                        result = ListCommand["sho ip int b | in " + CommonData.OPPOSITE_IP] ?? "";
                         pattern = @"GigabitEthernet 0/\d*";
                         match2 = Regex.Match(result, pattern);
                         if (match2.Success)
@@ -162,7 +161,7 @@ namespace IPSEC.Service
                             // different port.
                             intf = match2.Value.Replace("GigabitEthernet 0/", "");
                         }
-                        result = ListCommand["sho ip fp pri 10 | in " + CommonData.DEFAULT_IP + ":500"];
+                        result = ListCommand["sho ip fp pri 10 | in " + CommonData.DEFAULT_IP + ":500"] ?? "";
                         pattern = @"Gi0/\d*";
                         match2 = Regex.Match(result, pattern);
                         // If the flow output has no Gi0/ entry, neither 8 nor 9 is reported.
@@ -182,8 +181,8 @@ namespace IPSEC.Service
                 if ("MM_SR2_WI3,MM_VERIFY".Equals(exchangestate))
                 {
                     //获得本端P1,即botton IP
-                    result = ListCommand["sho log | in responder send out main mode fourth packet, wait fifth packet failed"];
-                    pattern = @"Local:" + CommonData.OPPOSITE_IP + "  " + "Peer:" + CommonData.DEFAULT_IP + "";
+                    result = ListCommand["sho log | in responder send out main mode fourth packet, wait fifth packet failed"] ?? "";
+                    pattern = @"Local:" + CommonData.DEFAULT_IP + " " + "Peer:" + CommonData.OPPOSITE_IP + "";
                     match2 = Regex.Match(result, pattern, RegexOptions.IgnoreCase);
                     if (match2.Success)
                     {
@@ -199,7 +198,7 @@ namespace IPSEC.Service
                 if ("MM_SI3_WR3,MM_KEY_EXCH".Equals(exchangestate))
                 {
                     //如果sanitycheck(IKE数据包不规范)处理计数器非0，那么大多数情况下加密设备后面路由器错误的做了NAT-T
-                    EN20 = ListCommand["sho log | in IKE message from " + CommonData.OPPOSITE_IP + " failed its sanitP check or is malformed"].Split('\n');
+                    EN20 = (ListCommand["sho log | in IKE message from " + CommonData.OPPOSITE_IP + " failed its sanitP check or is malformed"] + "\n").Split('\n');
                     if (!string.IsNullOrEmpty(EN20[1]))
                     {
                         diagnosticsResult.addResult(12, null, new string[] { CommonData.OPPOSITE_IP }, null);
@@ -207,7 +206,7 @@ namespace IPSEC.Service
                     //如果sanitycheck处理计数器为0，且发送到lo0的UDP 4500计数器也是0，表明NAT-T完全没有通，直接到端到端就没通，那么检查路由
                     else
                     {
-                        EN20 = ListCommand["show ip fpm flow | in 4500"].Split('\n');
+                        EN20 = (ListCommand["show ip fpm flow | in 4500"] + "\n").Split('\n');
                         pattern = @"\S+ *";
                         // Tokens come from the second line only; more than eight are required
                         // before the eighth column (index 7) is read as the counter.
@@ -232,8 +231,8 @@ namespace IPSEC.Service
                 if ("MM_SI3_WR3,MM_VERIFY".Equals(exchangestate))
                 {
                     //如果sanitycheck(IKE数据包不规范)处理计数器非0，那么大多数情况下加密设备后面路由器错误的做了NAT-T
-                    syslog = ListCommand["sho log | in IKE message from " + CommonData.OPPOSITE_IP + " failed its sanitP check or is malformed"];
-                    if (!string.IsNullOrEmpty(syslog))
+                    EN20 = (ListCommand["sho log | in IKE message from " + CommonData.OPPOSITE_IP + " failed its sanitP check or is malformed"] + "\n").Split('\n');
+                    if (!string.IsNullOrEmpty(EN20[1]))
                     {
                         diagnosticsResult.addResult(15, null, new string[] { CommonData.DEFAULT_IP }, null);
                     }
@@ -241,19 +240,18 @@ namespace IPSEC.Service
                     else
                     {
                         string t = "";
-                        result = ListCommand["show ip fpm flow | in 4500"];
+                        result = ListCommand["show ip fpm flow | in 4500"] ?? "";
                         pattern = @"UDP\s*" + CommonData.DEFAULT_IP + @"\s*" + CommonData.OPPOSITE_IP + ".*";
                         t = Regex.Match(result, pattern).Value;
                         pattern = @"\S+ +";
-                        // Unlike the branch above, tokens are taken from the whole output, and the
+                        // Unlike the branch above, tokens are taken from the pair's flow line, and the
                         // counter is the ninth token (index 8).
-                        match = Regex.Matches(result, pattern);
+                        match = Regex.Matches(t, pattern);
                         if (match.Count > 8)
                         {
                             int count = Convert.ToInt32(match[8].Value.Trim());
-                            // Finding 16 depends only on both addresses ending in "0". The counter
-                            // matters only for 17.
-                            if (CommonData.OPPOSITE_IP.EndsWith("0") && CommonData.DEFAULT_IP.EndsWith("0"))
+                            // As above, a zero counter gives 16 only when both addresses end in "0".
+                            if ((count == 0) && CommonData.OPPOSITE_IP.EndsWith("0") && CommonData.DEFAULT_IP.EndsWith("0"))
                             {
                                 diagnosticsResult.addResult(16, null, null, null);
                             }
@@ -273,7 +271,7 @@ namespace IPSEC.Service
             if (string.IsNullOrEmpty(exchangestate))
             {
                 #region 获取本端对端IPSEC隧道的状态
-                result = ListCommand["sho ip int b | in " + CommonData.DEFAULT_IP];
+                result = ListCommand["sho ip int b | in " + CommonData.DEFAULT_IP] ?? "";
                 pattern = @"GigabitEthernet 0/\d*";
                 match2 = Regex.Match(result, pattern, RegexOptions.IgnoreCase);
                 if (match2.Success)
@@ -281,7 +279,7 @@ namespace IPSEC.Service
                     // The full interface name, e.g. "GigabitEthernet 0/1", becomes the filter for
                     // the crypto map output.
                     tempcryptomap = match2.Groups[0].Value;
-                    EN20 = ListCommand["show crypto map | in " + tempcryptomap].Split('\n');
+                    EN20 = (ListCommand["show crypto map | in " + tempcryptomap] + "\n").Split('\n');
                     // The crypto map must be bound on the same interface that holds the local
                     // address; otherwise 2 is reported with that interface name.
                     Match tempmatch = Regex.Match(EN20[1], pattern, RegexOptions.IgnoreCase);
@@ -292,7 +290,7 @@ namespace IPSEC.Service
                     else
                     {
                         realCryptomap = tempmatch.Groups[0].Value.Trim();//两个端点的Cryptomap可以不一样，只需保证内网网段匹配并且该接口UP/UP
-                        EN20 = ListCommand["sho ip int b | in " + CommonData.DEFAULT_IP].Split('\n');
+                        EN20 = (ListCommand["sho ip int b | in " + CommonData.DEFAULT_IP] + "\n").Split('\n');
                         // The interface line must show "up" twice after the name, i.e. status and
                         // protocol both up.
                         pattern = realCryptomap + ".*up\\s*up";
@@ -303,7 +301,7 @@ namespace IPSEC.Service
                         }
                         else
                         {
-                            EN20 = ListCommand["sho log | in Send out notify to " + CommonData.OPPOSITE_IP + ":  no proposal chosen"].Split('\n');
+                            EN20 = (ListCommand["sho log | in Send out notify to " + CommonData.OPPOSITE_IP + ":  no proposal chosen"] + "\n").Split('\n');
                             // This is the only lookup that checks the line count before reading
                             // the second line.
                             if (EN20.Length > 1 && !string.IsNullOrEmpty(EN20[1]))
@@ -312,10 +310,11 @@ namespace IPSEC.Service
                             }
                             else
                             {
-                                EN20 = ListCommand["show ip fpm flow | include 500"].Split('\n');
-                                // An empty second line here means no port 500 flow was seen toward
-                                // the peer (5). Any flow line gives 6.
-                                if (string.IsNullOrEmpty(EN20[1]))
+                                result = ListCommand["show ip fpm flow | include 500"] ?? "";
+                                // No port 500 flow line from the local address to the peer gives 5;
+                                // such a line gives 6. Flows to other hosts do not count.
+                                match2 = Regex.Match(result, CommonData.DEFAULT_IP + @"\s*" + CommonData.OPPOSITE_IP);
+                                if (!match2.Success)
                                 {
                                     diagnosticsResult.addResult(5, null, new string[] { CommonData.OPPOSITE_IP }, null);
                                 }

@@ -40,12 +40,13 @@ namespace IPSEC.Service
             string status = "";
             string interfaceStr = "";
             // Defaults keep index 1 empty when the SA command returned nothing, which leaves
-            // status empty and leads to the interface checks at the end.
+            // status empty and leads to the interface checks at the end. Below, the added line
+            // break does the same for an output with no line break or one not collected.
             string[] strResult = { "", "" };
 
             if (!string.IsNullOrEmpty(ListCommand["show crypto isakmp sa | in " + CommonData.OPPOSITE_IP + "     " + CommonData.DEFAULT_IP]))
             {
-                strResult = ListCommand["show crypto isakmp sa | in " + CommonData.OPPOSITE_IP + "     " + CommonData.DEFAULT_IP].Split('\n');
+                strResult = (ListCommand["show crypto isakmp sa | in " + CommonData.OPPOSITE_IP + "     " + CommonData.DEFAULT_IP] + "\n").Split('\n');
             }
             if (!string.IsNullOrEmpty(strResult[1]))
             {
@@ -64,7 +65,7 @@ namespace IPSEC.Service
 
                 if ("IKE_IDLE".Equals(status))
                 {
-                    result = ListCommand["show crypto stat"];
+                    result = ListCommand["show crypto stat"] ?? "";
                     pattern = CommonData.DEFAULT_IP + "\\s*" + CommonData.OPPOSITE_IP + "\\s*QM_IDLE";
                     regex = Regex.Match(result, pattern);
                     if (regex.Success)
@@ -73,21 +74,21 @@ namespace IPSEC.Service
                     }
                     else
                     {
-                        strResult = ListCommand["sho log | in IPSEC-5-RECV_NOTICE: Local:" + CommonData.OPPOSITE_IP + " Peer:" + CommonData.DEFAULT_IP + ", no proposal chosen"].Split('\n');
+                        strResult = (ListCommand["sho log | in IPSEC-5-RECV_NOTICE: Local:" + CommonData.OPPOSITE_IP + " Peer:" + CommonData.DEFAULT_IP + ", no proposal chosen"] + "\n").Split('\n');
                         if (!string.IsNullOrEmpty(strResult[1]))
                         {
                             diagnosticsResult.addResult(17);
                         }
                         else
                         {
-                            strResult = ListCommand["sho log | in %IPSEC-4-PHASE2_MATCH_ACL_FAILED: Local:[" + CommonData.DEFAULT_IP + "] Peer:[" + CommonData.OPPOSITE_IP + "], cannot match anP acl for [chars1]"].Split('\n');
+                            strResult = (ListCommand["sho log | in %IPSEC-4-PHASE2_MATCH_ACL_FAILED: Local:[" + CommonData.DEFAULT_IP + "] Peer:[" + CommonData.OPPOSITE_IP + "], cannot match anP acl for [chars1]"] + "\n").Split('\n');
                             if (!string.IsNullOrEmpty(strResult[1]))
                             {
                                 diagnosticsResult.addResult(18);
                             }
                             else
                             {
-                                strResult = ListCommand["sho log | in %IPSEC-4-ISAKMP_RETRANSMIT_FAILED: Local:" + CommonData.DEFAULT_IP + " Peer:" + CommonData.OPPOSITE_IP].Split('\n');
+                                strResult = (ListCommand["sho log | in %IPSEC-4-ISAKMP_RETRANSMIT_FAILED: Local:" + CommonData.DEFAULT_IP + " Peer:" + CommonData.OPPOSITE_IP] + "\n").Split('\n');
                                 if (!string.IsNullOrEmpty(strResult[1]))
                                 {
                                     diagnosticsResult.addResult(19);
@@ -105,7 +106,7 @@ namespace IPSEC.Service
                 // whether replies came back.
                 if ("MM_SI1_WR1,MM_SA_SETUP".Equals(status))
                 {
-                    result = ListCommand["show ip fpm flow | in 500"];
+                    result = ListCommand["show ip fpm flow | in 500"] ?? "";
                     pattern = ".*" + CommonData.DEFAULT_IP + "\\s*" + CommonData.OPPOSITE_IP + "\\s*\\d*\\s*500.*";
                     regex = Regex.Match(result, pattern);
                     if (regex.Success)
@@ -125,13 +126,13 @@ namespace IPSEC.Service
                             }
                             else if (count == 0)
                             {
-                                strResult = ListCommand["sho ip int b | in " + CommonData.DEFAULT_IP].Split('\n');
+                                strResult = (ListCommand["sho ip int b | in " + CommonData.DEFAULT_IP] + "\n").Split('\n');
                                 pattern = "GigabitEthernet 0/\\d*";
                                 regex = Regex.Match(strResult[1], pattern);
                                 if (regex.Success)
                                 {
                                     interfaceStr = regex.Value;
-                                    result = ListCommand["sho ip fp pri 10 | in " + CommonData.DEFAULT_IP + ":500"];
+                                    result = ListCommand["sho ip fp pri 10 | in " + CommonData.DEFAULT_IP + ":500"] ?? "";
                                     pattern = ".*" + CommonData.DEFAULT_IP + ":500\\s*" + CommonData.OPPOSITE_IP + ":500" + ".*Gi0/\\d*" + ".*";
                                     regex = Regex.Match(result, pattern);
                                     if (regex.Success)
@@ -144,7 +145,7 @@ namespace IPSEC.Service
                                         // against "GigabitEthernet 0/2".
                                         if (mc[5].Value.Replace("-Gi0/", "") != null && mc[5].Value.Replace("-Gi0/", "").Trim().Equals(interfaceStr.Replace("GigabitEthernet 0/", "").Trim()))
                                         {
-                                            strResult = ListCommand["sho log | in no proposal chosen"].Split('\n');
+                                            strResult = (ListCommand["sho log | in no proposal chosen"] + "\n").Split('\n');
                                             // Any "no proposal chosen" log line counts here,
                                             // whatever peer it names.
                                             if (strResult.Length >= 2 && !string.IsNullOrEmpty(strResult[1]))
@@ -173,7 +174,7 @@ namespace IPSEC.Service
                 // otherwise finding 9.
                 if ("MM_SI2_WR2,MM_KEY_EXCH".Equals(status))
                 {
-                    strResult = ListCommand["sho run | in crypto isakmp key"].Split('\n');
+                    strResult = (ListCommand["sho run | in crypto isakmp key"] + "\n").Split('\n');
                     pattern = "address\\s*" + CommonData.OPPOSITE_IP;
                     regex = Regex.Match(strResult[1], pattern);
                     if (regex.Success)
@@ -190,14 +191,14 @@ namespace IPSEC.Service
                 // addresses.
                 if ("MM_SI3_WR3,MM_KEY_EXCH".Equals(status))
                 {
-                    strResult = ListCommand["sho log | in IKE message from " + CommonData.OPPOSITE_IP + " failed its sanity check or is malformed"].Split('\n');
+                    strResult = (ListCommand["sho log | in IKE message from " + CommonData.OPPOSITE_IP + " failed its sanity check or is malformed"] + "\n").Split('\n');
                     if (!string.IsNullOrEmpty(strResult[1]))
                     {
                         diagnosticsResult.addResult(11, null, new string[] { CommonData.DEFAULT_IP });
                     }
                     else
                     {
-                        result = ListCommand["show ip fpm flow | in 4500"];
+                        result = ListCommand["show ip fpm flow | in 4500"] ?? "";
                         pattern = "UDP\\s*" + CommonData.DEFAULT_IP + "\\s*" + CommonData.OPPOSITE_IP + ".*";
                         mc = Regex.Matches(result, pattern);
 
@@ -231,14 +232,14 @@ namespace IPSEC.Service
                 // 16.
                 if ("MM_SI3_WR3,MM_VERIFY".Equals(status))
                 {
-                    strResult = ListCommand["sho log | in IKE message from " + CommonData.OPPOSITE_IP + " failed its sanity check or is malformed"].Split('\n');
+                    strResult = (ListCommand["sho log | in IKE message from " + CommonData.OPPOSITE_IP + " failed its sanity check or is malformed"] + "\n").Split('\n');
                     if (!string.IsNullOrEmpty(strResult[1]))
                     {
                         diagnosticsResult.addResult(14, null, new string[] { CommonData.DEFAULT_IP });
                     }
                     else
                     {
-                        result = ListCommand["show ip fpm flow | include 4500"];
+                        result = ListCommand["show ip fpm flow | include 4500"] ?? "";
                         pattern = "UDP\\s*" + CommonData.DEFAULT_IP + "\\s*" + CommonData.OPPOSITE_IP + ".*";
                         mc = Regex.Matches(result, pattern);
 
@@ -267,13 +268,13 @@ namespace IPSEC.Service
             // cases fall into the interface and crypto map checks.
             if (string.IsNullOrEmpty(status))
             {
-                strResult = ListCommand["sho ip int b | in " + CommonData.DEFAULT_IP].Split('\n');
+                strResult = (ListCommand["sho ip int b | in " + CommonData.DEFAULT_IP] + "\n").Split('\n');
                 pattern = "GigabitEthernet 0/\\d*";
                 regex = Regex.Match(strResult[1], pattern);
                 if (regex.Success)
                 {
                     interfaceStr = regex.Value;
-                    strResult = ListCommand["show crypto map | in " + interfaceStr].Split('\n');
+                    strResult = (ListCommand["show crypto map | in " + interfaceStr] + "\n").Split('\n');
                     if (string.IsNullOrEmpty(strResult[1]))
                     {
                         diagnosticsResult.addResult(2, null, new string[] { interfaceStr });

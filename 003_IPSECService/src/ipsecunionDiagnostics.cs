@@ -69,13 +69,14 @@ namespace IPSEC.Service
             if (!string.IsNullOrEmpty(OppositeListCommand["show crypto isakmp sa | in " + CommonData.DEFAULT_IP + "     " + CommonData.OPPOSITE_IP]))
             {
                 // Index 0 holds the first line of the output and index 1 the first line after it.
-                // The checks below read only index 1.
-                oppositeResult = OppositeListCommand["show crypto isakmp sa | in " + CommonData.DEFAULT_IP + "     " + CommonData.OPPOSITE_IP].Split('\n');
+                // The checks below read only index 1; the added line break makes an output with no
+                // line break, or a missing one, read as an empty index 1.
+                oppositeResult = (OppositeListCommand["show crypto isakmp sa | in " + CommonData.DEFAULT_IP + "     " + CommonData.OPPOSITE_IP] + "\n").Split('\n');
             }
 
             if (!string.IsNullOrEmpty(HQListCommand["show crypto isakmp sa | in " + CommonData.OPPOSITE_IP + "     " + CommonData.DEFAULT_IP]))
             {
-                hqResult = HQListCommand["show crypto isakmp sa | in " + CommonData.OPPOSITE_IP + "     " + CommonData.DEFAULT_IP].Split('\n');
+                hqResult = (HQListCommand["show crypto isakmp sa | in " + CommonData.OPPOSITE_IP + "     " + CommonData.DEFAULT_IP] + "\n").Split('\n');
             }
 
             #region Auxiliary positioning link 1
@@ -116,7 +117,7 @@ namespace IPSEC.Service
                 // the finding.
                 if ("IKE_IDLE".Equals(strHQ) && "IKE_IDLE".Equals(strOpposite))
                 {
-                    result = HQListCommand["show crypto stat"];
+                    result = HQListCommand["show crypto stat"] ?? "";
                     pattern = CommonData.OPPOSITE_IP + "\\s*" + CommonData.DEFAULT_IP + "\\s*QM_IDLE";
                     regex = Regex.Match(result, pattern);
                     if (regex.Success)
@@ -127,21 +128,21 @@ namespace IPSEC.Service
                     {
                         // The log filter is the lookup key, so the local and peer addresses inside
                         // its brackets must keep the order used at collection time.
-                        strResult = HQListCommand["sho log | in NO_FIT_PHASE2_PROPOSAL: Local:[" + CommonData.DEFAULT_IP + "] Peer:[" + CommonData.OPPOSITE_IP + "]"].Split('\n');
+                        strResult = (HQListCommand["sho log | in NO_FIT_PHASE2_PROPOSAL: Local:[" + CommonData.DEFAULT_IP + "] Peer:[" + CommonData.OPPOSITE_IP + "]"] + "\n").Split('\n');
                         if (!string.IsNullOrEmpty(strResult[1]))
                         {
                             diagnosticsResult.addResult(14);
                         }
                         else
                         {
-                            strResult = HQListCommand["sho log | in %IPSEC-4-PHASE2_MATCH_ACL_FAILED: Local:[" + CommonData.DEFAULT_IP + "] Peer:[" + CommonData.OPPOSITE_IP + "], cannot match anP acl for [chars1]"].Split('\n');
+                            strResult = (HQListCommand["sho log | in %IPSEC-4-PHASE2_MATCH_ACL_FAILED: Local:[" + CommonData.DEFAULT_IP + "] Peer:[" + CommonData.OPPOSITE_IP + "], cannot match anP acl for [chars1]"] + "\n").Split('\n');
                             if (!string.IsNullOrEmpty(strResult[1]))
                             {
                                 diagnosticsResult.addResult(15);
                             }
                             else
                             {
-                                strResult = HQListCommand["sho log | in %IPSEC-4-ISAKMP_RETRANSMIT_FAILED: Local:" + CommonData.DEFAULT_IP + " Peer:" + CommonData.OPPOSITE_IP].Split('\n');
+                                strResult = (HQListCommand["sho log | in %IPSEC-4-ISAKMP_RETRANSMIT_FAILED: Local:" + CommonData.DEFAULT_IP + " Peer:" + CommonData.OPPOSITE_IP] + "\n").Split('\n');
                                 if (!string.IsNullOrEmpty(strResult[1]))
                                 {
                                     diagnosticsResult.addResult(16);
@@ -164,19 +165,19 @@ namespace IPSEC.Service
 
                 if (hai1 || hai2 || hai3)
                 {
-                    strResult = HQListCommand["sho log | in GET_PRE_SHARED_KEY_FAILED"].Split('\n');
+                    strResult = (HQListCommand["sho log | in GET_PRE_SHARED_KEY_FAILED"] + "\n").Split('\n');
                     if (!string.IsNullOrEmpty(strResult[1]))
                     {
                         diagnosticsResult.addResult(10);
                     }
                     else
                     {
-                        result = HQListCommand["sho run | in crypto isakmp key"];
+                        result = HQListCommand["sho run | in crypto isakmp key"] ?? "";
                         pattern = "address\\s*0.0.0.0\\s*0.0.0.0";
                         regex = Regex.Match(result, pattern);
                         if (regex.Success)
                         {
-                            strResult = OppositeListCommand["sho log | in responder send out main mode second packet, wait third packet failed"].Split('\n');
+                            strResult = (OppositeListCommand["sho log | in responder send out main mode second packet, wait third packet failed"] + "\n").Split('\n');
                             if (!string.IsNullOrEmpty(strResult[1]))
                             {
                                 diagnosticsResult.addResult(10);
@@ -197,7 +198,7 @@ namespace IPSEC.Service
                 // key exchange.
                 if ("MM_SR2_WI3,MM_VERIFY".Equals(strHQ) && "MM_SI2_WR2,MM_KEY_EXCH".Equals(strOpposite))
                 {
-                    result = HQListCommand["sho log | in responder send out main mode fourth packet, wait fifth packet failed"];
+                    result = HQListCommand["sho log | in responder send out main mode fourth packet, wait fifth packet failed"] ?? "";
                     pattern = "Local:" + CommonData.DEFAULT_IP + " Peer:" + CommonData.OPPOSITE_IP;
                     regex = Regex.Match(result, pattern);
                     if (regex.Success)
@@ -206,7 +207,7 @@ namespace IPSEC.Service
                     }
                     else
                     {
-                        result = OppositeListCommand["sho log | in Cannot get pre-shared keys for peer"];
+                        result = OppositeListCommand["sho log | in Cannot get pre-shared keys for peer"] ?? "";
                         pattern = "Cannot get pre-shared keys for peer " + CommonData.DEFAULT_IP + ", current state:MM_SI2_WR2,MM_KEY_EXCH";
                         regex = Regex.Match(result, pattern);
                         if (regex.Success)
@@ -215,7 +216,7 @@ namespace IPSEC.Service
                         }
                         else
                         {
-                            strResult = OppositeListCommand["sho run | in crypto isakmp key"].Split('\n');
+                            strResult = (OppositeListCommand["sho run | in crypto isakmp key"] + "\n").Split('\n');
                             // An empty key listing on the opposite end counts the same as the
                             // "cannot get pre-shared keys" log message. A key line that does not
                             // name DEFAULT_IP records nothing.
@@ -241,7 +242,7 @@ namespace IPSEC.Service
                 // the keys are compared.
                 if ("MM_SR2_WI3,MM_VERIFY".Equals(strHQ) && "MM_SI3_WR3,MM_VERIFY".Equals(strOpposite))
                 {
-                    result = HQListCommand["sho log | in responder send out main mode fourth packet, wait fifth packet failed"];
+                    result = HQListCommand["sho log | in responder send out main mode fourth packet, wait fifth packet failed"] ?? "";
                     pattern = "Local:" + CommonData.DEFAULT_IP + " Peer:" + CommonData.OPPOSITE_IP;
                     regex = Regex.Match(result, pattern);
                     if (regex.Success)
@@ -250,7 +251,7 @@ namespace IPSEC.Service
                     }
                     else
                     {
-                        result = OppositeListCommand["sho log | in initiator send out main mode fifth packet, wait sixth packet failed"];
+                        result = OppositeListCommand["sho log | in initiator send out main mode fifth packet, wait sixth packet failed"] ?? "";
                         pattern = "Local:" + CommonData.DEFAULT_IP + " Peer:" + CommonData.OPPOSITE_IP;
                         regex = Regex.Match(result, pattern);
                         if (regex.Success)
@@ -259,13 +260,13 @@ namespace IPSEC.Service
                         }
                         else
                         {
-                            string[] hqCryptoResult = HQListCommand["sho crypto isakmp key decrypt"].Split('\n');
-                            string[] oppositeCryptoResult = OppositeListCommand["sho crypto isakmp key decrypt"].Split('\n');
-                            // Keeps only the text before "address" on the first key line, so the
-                            // two ends are compared on the key part alone and the peer addresses
-                            // are ignored. A missing line compares as empty.
-                            string tmpStr1 = string.IsNullOrEmpty(hqCryptoResult[1]) ? "" : hqCryptoResult[1].Substring(0, hqCryptoResult[1].IndexOf("address"));
-                            string tmpStr2 = string.IsNullOrEmpty(oppositeCryptoResult[1]) ? "" : oppositeCryptoResult[1].Substring(0, oppositeCryptoResult[1].IndexOf("address"));
+                            string[] hqCryptoResult = (HQListCommand["sho crypto isakmp key decrypt"] + "\n").Split('\n');
+                            string[] oppositeCryptoResult = (OppositeListCommand["sho crypto isakmp key decrypt"] + "\n").Split('\n');
+                            // Keeps only the text before "address" (or "hostname") on the first key
+                            // line, so the two ends are compared on the key part alone and the peer
+                            // addresses are ignored. A missing line compares as empty.
+                            string tmpStr1 = string.IsNullOrEmpty(hqCryptoResult[1]) ? "" : Regex.Split(hqCryptoResult[1], "address|hostname")[0];
+                            string tmpStr2 = string.IsNullOrEmpty(oppositeCryptoResult[1]) ? "" : Regex.Split(oppositeCryptoResult[1], "address|hostname")[0];
                             // Keys that differ give finding 17; keys that are equal give finding
                             // 13.
                             if (!tmpStr1.Equals(tmpStr2))
@@ -301,7 +302,7 @@ namespace IPSEC.Service
                 }
                 if ("MM_SI1_WR1,MM_SA_SETUP".Equals(strOpposite))
                 {
-                    strResult = HQListCommand["sho ip int b | in " + CommonData.DEFAULT_IP].Split('\n');
+                    strResult = (HQListCommand["sho ip int b | in " + CommonData.DEFAULT_IP] + "\n").Split('\n');
                     if (!string.IsNullOrEmpty(strResult[1]))
                     {
                         // "\d*" also matches a bare "GigabitEthernet 0/". The matched text is
@@ -311,7 +312,7 @@ namespace IPSEC.Service
                         if (regex.Success)
                         {
                             interfaceStr = regex.Value;
-                            strResult = HQListCommand["show crypto map | in " + interfaceStr].Split('\n');
+                            strResult = (HQListCommand["show crypto map | in " + interfaceStr] + "\n").Split('\n');
                             if (string.IsNullOrEmpty(strResult[1]))
                             {
                                 // No crypto map applied on the head-office interface that carries
@@ -337,7 +338,7 @@ namespace IPSEC.Service
                                     }
                                     else
                                     {
-                                        strResult = OppositeListCommand["sho ip int b | in " + CommonData.OPPOSITE_IP].Split('\n');
+                                        strResult = (OppositeListCommand["sho ip int b | in " + CommonData.OPPOSITE_IP] + "\n").Split('\n');
                                         pattern = "GigabitEthernet 0/\\d*";
                                         regex = Regex.Match(strResult[1], pattern);
                                         if (regex.Success)
@@ -346,7 +347,7 @@ namespace IPSEC.Service
                                             // Port 500 is the IKE port. The fast-path entry shows
                                             // which interface the opposite end's IKE traffic
                                             // actually uses.
-                                            strResult = OppositeListCommand["sho ip fp pri 10 | in " + CommonData.OPPOSITE_IP + ":500"].Split('\n');
+                                            strResult = (OppositeListCommand["sho ip fp pri 10 | in " + CommonData.OPPOSITE_IP + ":500"] + "\n").Split('\n');
                                             pattern = "Gi0/\\d*";
                                             regex = Regex.Match(strResult[1], pattern);
                                             if (regex.Success)
@@ -357,7 +358,7 @@ namespace IPSEC.Service
                                                 // becomes "1".
                                                 if (interfaceStr.Replace("GigabitEthernet 0/", "").Equals(regex.Value.Replace("Gi0/", "")))
                                                 {
-                                                    result = OppositeListCommand["sho log | in " + CommonData.OPPOSITE_IP + "-->" + CommonData.DEFAULT_IP + " : no proposal chosen"];
+                                                    result = OppositeListCommand["sho log | in " + CommonData.OPPOSITE_IP + "-->" + CommonData.DEFAULT_IP + " : no proposal chosen"] ?? "";
                                                     // The collected text includes the echoed command, so
                                                     // it is removed first. Only real log lines then make
                                                     // the result non-empty.
@@ -394,13 +395,13 @@ namespace IPSEC.Service
             // in the same order as the branch diagnosis.
             if (string.IsNullOrEmpty(hqResult[1]) && string.IsNullOrEmpty(oppositeResult[1]))
             {
-                strResult = OppositeListCommand["sho ip int b | in " + CommonData.OPPOSITE_IP].Split('\n');
+                strResult = (OppositeListCommand["sho ip int b | in " + CommonData.OPPOSITE_IP] + "\n").Split('\n');
                 pattern = "GigabitEthernet 0/\\d*";
                 regex = Regex.Match(strResult[1], pattern);
                 if (regex.Success)
                 {
                     interfaceStr = regex.Value;
-                    strResult = OppositeListCommand["show crypto map | in " + interfaceStr].Split('\n');
+                    strResult = (OppositeListCommand["show crypto map | in " + interfaceStr] + "\n").Split('\n');
                     if (string.IsNullOrEmpty(strResult[1]))
                     {
                         diagnosticsResult.addResult(2, null, new string[] { interfaceStr });
@@ -413,9 +414,9 @@ namespace IPSEC.Service
                         regex = Regex.Match(strResult[1], pattern);
                         if (interfaceStr.Equals(regex.Value))
                         {
-                            // Searches the whole output, not only its first line, for an "up up"
-                            // status.
-                            result = OppositeListCommand["sho ip int b | in " + CommonData.DEFAULT_IP];
+                            // Searches the whole output for the opposite end's own address, not
+                            // only its first line, for an "up up" status.
+                            result = OppositeListCommand["sho ip int b | in " + CommonData.OPPOSITE_IP];
                             pattern = "up\\s*up";
                             regex = Regex.Match(result, pattern);
                             if (regex.Success)

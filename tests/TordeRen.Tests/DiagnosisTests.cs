@@ -73,8 +73,8 @@ namespace TordeRen.Tests
         public void IpsecHeadOfficeLogStopsInMainModeVerification()
         {
             List<DiagnosticsModel> list = diagnose(analyze("ipsec_hq.txt"));
-            Assert.Equal(new double[] { 11 }, list.Select(d => d.ID));
-            Assert.StartsWith("协商停在主模式身份验证阶段", list[0].Result);
+            Assert.Equal(new double[] { 10 }, list.Select(d => d.ID));
+            Assert.StartsWith("总部发出主模式第四个报文后等不到第五个报文", list[0].Result);
         }
 
         [Fact]
