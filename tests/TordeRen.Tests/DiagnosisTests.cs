@@ -105,10 +105,10 @@ namespace TordeRen.Tests
         [Fact]
         public void InterfaceListPutsTheDroppedAndNoBufferChangesInTheirOwnColumns()
         {
-            // "show interface" samples of GigabitEthernet 0/1 (the last is never counted): no buffer 0 -> 3, dropped 2 -> 8
+            // the three "show interface" samples of GigabitEthernet 0/1, the last one too: no buffer 0, 3, 3; dropped 2, 8, 8
             InterfaceModel gi = analyze("portmap.txt").ListInterface.Single(i => i.InterfaceName == "GigabitEthernet 0/1");
-            Assert.Equal("6.00", gi.DropReport);
-            Assert.Equal("3.00", gi.NoBuffer);
+            Assert.Equal("3.00", gi.DropReport);
+            Assert.Equal("1.50", gi.NoBuffer);
         }
     }
 }

@@ -98,7 +98,7 @@ namespace dotNetBar
 
             logger.Info("开始连接");
             
-            dm.tcpClient = new TelnetConnection(dm.IP, dm.Port, 100).tcpSocket;
+            dm.tcpClient = cTelnet.tcpSocket;
             while (cTelnet.Connected ==0)
             {
                

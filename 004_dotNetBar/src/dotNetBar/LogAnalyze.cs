@@ -372,6 +372,11 @@ namespace dotNetBar
                     }
                     sb.Append(allLines[j]).Append("\r\n");
                 }
+                // The last block has no prompt after it to close it, so it is saved here.
+                if (bl)
+                {
+                    cmdRetList.Add(sb.ToString());
+                }
             }
             iMax = cmdRetList.Count;
             for (int x = 0; x < iMax; x++)
@@ -896,7 +901,9 @@ namespace dotNetBar
                     m = Regex.Match(retStr, pattern, RegexOptions.IgnoreCase);
                     if (m.Success)
                     {
-                        mac = m.Groups[1].Value.Trim();
+                        // The association table writes the address in dotted groups, e.g.
+                        // 9c:b6:d0:12:34:56 there is 9cb6.d012.3456.
+                        mac = Regex.Replace(m.Groups[1].Value.Trim(), @"^(\w\w)[:-](\w\w)[:-](\w\w)[:-](\w\w)[:-](\w\w)[:-](\w\w)$", "$1$2.$3$4.$5$6");
                         wlanInfo.SSID = m.Groups[2].Value.Trim();
                         wlanInfo.Protocol = m.Groups[3].Value.Trim();
                     }
@@ -923,7 +930,7 @@ namespace dotNetBar
                         string[] tmpStr1 = retStr.Split(new string[] { "show ip interface brief" }, StringSplitOptions.RemoveEmptyEntries);
                         // Only the text after the last "show ip interface brief" is used, which is
                         // the output from the final device captured.
-                        retStr = tmpStr1[tmpStr1.Length - 1];
+                        retStr = tmpStr1.Length > 0 ? tmpStr1[tmpStr1.Length - 1] : "";
                         pattern = @"(no address|\d+\.\d+\.\d+\.\d+)/\d+ +(no address|\d+\.\d+\.\d+\.\d+/\d+) +up +up";
                         m = Regex.Match(retStr, pattern, RegexOptions.IgnoreCase);
                         if (m.Success)

@@ -733,7 +733,7 @@ namespace dotNetBar
                 }
             }
             if (string.IsNullOrEmpty(txtDeviceIP2.Text) || string.IsNullOrEmpty(cbxConnType2.Text) ||
-                string.IsNullOrEmpty(txtDeviceUser2.Text) || string.IsNullOrEmpty(txtDeviceAuthpass2.Text)
+                string.IsNullOrEmpty(txtDeviceUser2.Text) || string.IsNullOrEmpty(txtDevicePass2.Text)
                 || string.IsNullOrEmpty(txtDevicePort2.Text)
                 || string.IsNullOrEmpty(txtDeviceUser2.Text)
                 )
@@ -763,7 +763,7 @@ namespace dotNetBar
         {
             DeviceModel dm = new DeviceModel();
             dm.IP = txtDeviceIP.Text.Trim();
-            dm.ConnType = cbxConnType.SelectedText;
+            dm.ConnType = cbxConnType.Text;
             dm.UserName = txtDeviceUser.Text.Trim();
             dm.Password = txtDevicePass.Text.Trim();
             dm.AuthPass = txtDeviceAuthpass.Text.Trim();
@@ -776,8 +776,7 @@ namespace dotNetBar
         {
             DeviceModel dm = new DeviceModel();
             dm.IP = txtDeviceIP2.Text.Trim();
-            // SelectedText is the highlighted part of the combo text, not the selected item.
-            dm.ConnType = cbxConnType2.SelectedText;
+            dm.ConnType = cbxConnType2.Text;
             dm.UserName = txtDeviceUser2.Text.Trim();
             dm.Password = txtDevicePass2.Text.Trim();
             dm.AuthPass = txtDeviceAuthpass2.Text.Trim();

@@ -209,9 +209,9 @@ namespace dotNetBar
 
             Stopwatch sw = new Stopwatch();
             sw.Start();
-            // Each command group gets its own connection only when there are at least as many
-            // groups as connections. Group keys are used as indexes 0..n-1 here, so cmdModule must
-            // hold keys 0 up to tcpTelnetList.Count - 1, or the lookup inside the thread throws.
+            // Each connection runs the command groups in the order they were listed, taking every
+            // tcpTelnetList.Count-th one, so fewer connections than groups still run every group.
+            List<List<string>> groups = cmdModule.Values.ToList();
             if (cmdModule.Count >= tcpTelnetList.Count)
             {
                 //4.根据tcpClients开出数量相应的线程
@@ -226,7 +226,11 @@ namespace dotNetBar
                         Stopwatch swT = new Stopwatch();
                         swT.Start();
                         DeviceCommand deviceCommd = new DeviceCommand(tcpTelnetList[index]);
-                        deviceCommd.ExcuteCommandList(dm, cmdModule[index]);
+                        for (int g = index; g < groups.Count; g += tcpTelnetList.Count)
+                        {
+                            // Only the connection's last group exits the session.
+                            deviceCommd.ExcuteCommandList(dm, g + tcpTelnetList.Count < groups.Count ? groups[g].FindAll(c => c.Trim() != "exitdevice") : groups[g]);
+                        }
                         swT.Stop();
                         // threadTimeList is a shared list, and several worker threads add to it
                         // concurrently.
@@ -354,8 +358,8 @@ namespace dotNetBar
             // first.
             tcpClients.Add(dm.tcpClient);
             // Keeps opening extra sessions against clones of dm until there is one per command
-            // group. The loop has no retry limit: if every new login fails while dm.Status stays
-            // 1, it never ends.
+            // group, and stops at the first login the device refuses: netCollect runs the groups
+            // on the sessions it has.
             while (dm.Status == 1 && tcpClients.Count < connectorNum) 
             {
                 // The clone is used so that each login attempt gets its own tcpClient and status
@@ -366,6 +370,10 @@ namespace dotNetBar
                 if (tryDM.Status == 1 && tryDM.tcpClient.Connected)
                 {
                     tcpClients.Add(tryDM.tcpClient);
+                }
+                else
+                {
+                    break;
                 }
             }
             logger.Info("成功登入设备，并行数为->" + tcpClients.Count);
@@ -539,9 +547,9 @@ namespace dotNetBar
             int i = 0;
             if (listDevice.Count > 0)
             {
-                // New IDs continue from the last entry's ID rather than the maximum. With IDs 1,
-                // 2, 5 in the list, the next one added is 6.
-                i = listDevice[listDevice.Count - 1].ID;
+                // New IDs continue from the highest ID in the list, whatever its order. With IDs 1,
+                // 5, 2 in the list, the next one added is 6.
+                i = listDevice.Max(d => d.ID);
             }
             int length = batchAdd.Count;
             if (length == 0)
@@ -934,9 +942,9 @@ namespace dotNetBar
             deviceList = findDeviceList();
             if (deviceList != null)
             {
-                // Reverse changes listDevice in place, because findDeviceList returns that same
-                // list. Later edits and saves therefore see the reversed order.
-                deviceList.Reverse();
+                // The history box lists the newest device first. A reversed copy is taken, because
+                // findDeviceList returns listDevice itself, which keeps the order of the file.
+                deviceList = Enumerable.Reverse(deviceList).ToList();
                 foreach (DeviceModel item in deviceList)
                 {
                     // Key is IP and port joined with no separator. Only the first device with a

@@ -789,9 +789,9 @@ namespace dotNetBar
 
 		private void addDevice_Click(object sender, EventArgs e)
 		{
-			// txtDeviceUser is tested twice and cbxConnType must have text. The hint below says
-			// the privileged password may be empty, but txtDeviceAuthpass is required here.
-			if (!string.IsNullOrEmpty(this.txtDeviceIP.Text) && !string.IsNullOrEmpty(this.cbxConnType.Text) && !string.IsNullOrEmpty(this.txtDeviceUser.Text) && !string.IsNullOrEmpty(this.txtDeviceAuthpass.Text) && !string.IsNullOrEmpty(this.txtDevicePort.Text) && !string.IsNullOrEmpty(this.txtDeviceUser.Text))
+			// txtDeviceUser is tested twice and cbxConnType must have text. As the hint below says,
+			// the password is required and the privileged password may be empty.
+			if (!string.IsNullOrEmpty(this.txtDeviceIP.Text) && !string.IsNullOrEmpty(this.cbxConnType.Text) && !string.IsNullOrEmpty(this.txtDeviceUser.Text) && !string.IsNullOrEmpty(this.txtDevicePass.Text) && !string.IsNullOrEmpty(this.txtDevicePort.Text) && !string.IsNullOrEmpty(this.txtDeviceUser.Text))
 			{
 				// Clears the previous device and scene before searching, so findSingleDevice
 				// starts from null and fills defaultDevice through the ref argument.

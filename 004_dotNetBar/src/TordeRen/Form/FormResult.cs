@@ -25,7 +25,7 @@ namespace TordeRen.Form
     public partial class FormResult : Office2007Form
     {
         /// <summary>
-        /// Held so the survey post can read ID and grade; only the diagnosis constructor sets it.
+        /// Held so the survey post can read ID and grade; without a diagnosis it is an empty one.
         /// </summary>
         private DiagnosticsModel dm;
         private FormSolveDetail formSolveDetail;
@@ -34,6 +34,7 @@ namespace TordeRen.Form
         public FormResult()
         {
             InitializeComponent();
+            this.dm = new DiagnosticsModel();
             // This constructor shows the form modally itself, so the caller's own ShowDialog only
             // runs after the first dialog closes.
             this.ShowDialog();
@@ -289,7 +290,6 @@ namespace TordeRen.Form
         public void diagnosticsSurvey(String value)
         {
             DiagnosticsSurvey ds = new DiagnosticsSurvey();
-            // Uses dm, which the parameterless constructor leaves null.
             ds.roleId = dm.ID;
             ds.result = value;
             ds.roleGrade = dm.grade;
