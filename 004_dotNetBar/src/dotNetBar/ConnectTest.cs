@@ -338,6 +338,7 @@ namespace dotNetBar
 
             //华为（R）防cc攻击问题标记
             whetherShowAC = false;
+            acControl = false;
             string[] starpackU = {"NBR3000D-E", "NBR2500D-E", "NBR2100G-E", "NBR1700G-E", "NBR1300G-E", "NBR1000G-E",
                                      "EG2000CE","EG2000SE","EG2000P","EG350","NBR1000G-C","NBR2000G-C","NBR3000G-S","NBR108G-P" };
 

@@ -248,10 +248,9 @@ namespace dotNetBar
                     // Example: downMaxFlow 2500000 bps and downPir 10000 give
                     // "2.50M/10.00M=25.00%". The rate is in bits/sec, so dividing by 1000 twice
                     // gives M. The pir is divided by 1000 once, so it is treated as kilo units. If
-                    // downPir is 0, the float division yields Infinity or NaN rather than
-                    // throwing.
-                    infM.currentDownBand = ((float)downMaxFlow / 1000 / 1000).ToString("#0.00") + "M/" + ((float)downPir / 1000).ToString("#0.00") + "M=" + ((float)downMaxFlow / 10000 / ((float)downPir / 1000)).ToString("#0.00") + "%";
-                    infM.currentUpBand = ((float)upMaxFlow / 1000 / 1000).ToString("#0.00") + "M/" + ((float)upPir / 1000).ToString("#0.00") + "M=" + ((float)upMaxFlow / 10000 / ((float)upPir / 1000)).ToString("#0.00") + "%";
+                    // the pir is 0, the share is shown as N/A.
+                    infM.currentDownBand = ((float)downMaxFlow / 1000 / 1000).ToString("#0.00") + "M/" + ((float)downPir / 1000).ToString("#0.00") + "M=" + (downPir == 0 ? "N/A" : ((float)downMaxFlow / 10000 / ((float)downPir / 1000)).ToString("#0.00") + "%");
+                    infM.currentUpBand = ((float)upMaxFlow / 1000 / 1000).ToString("#0.00") + "M/" + ((float)upPir / 1000).ToString("#0.00") + "M=" + (upPir == 0 ? "N/A" : ((float)upMaxFlow / 10000 / ((float)upPir / 1000)).ToString("#0.00") + "%");
                 }
             }
         }

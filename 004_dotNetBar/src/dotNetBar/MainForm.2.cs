@@ -50,10 +50,10 @@ namespace dotNetBar
                         Match ip = Regex.Match(ipAndMac, pattenIp);
                         if (ip.Success)
                         {
-                            // The whole input text is stored, not just the matched address,
-                            // because the pattern is unanchored.
-                            CommonData.TROUBLE_IP = ipAndMac;
-                            LogDeal.addVariableToLog(dm, "TROUBLE_IP", ipAndMac);
+                            // Only the matched address is stored, because the pattern is
+                            // unanchored.
+                            CommonData.TROUBLE_IP = ip.Value;
+                            LogDeal.addVariableToLog(dm, "TROUBLE_IP", ip.Value);
                         }
                         else
                         {
@@ -64,8 +64,8 @@ namespace dotNetBar
                             ip = Regex.Match(ipAndMac, pattenIp);
                             if (ip.Success)
                             {
-                                CommonData.TROUBLE_MAC = ipAndMac;
-                                LogDeal.addVariableToLog(dm, "TROUBLE_MAC", ipAndMac);
+                                CommonData.TROUBLE_MAC = ip.Value;
+                                LogDeal.addVariableToLog(dm, "TROUBLE_MAC", ip.Value);
                             }
                         }
                     }
@@ -78,8 +78,8 @@ namespace dotNetBar
                         Match ip = Regex.Match(ipAndMac, pattenIp);
                         if (ip.Success)
                         {
-                            CommonData.TROUBLE_IP = ipAndMac;
-                            LogDeal.addVariableToLog(dm, "TROUBLE_IP", ipAndMac);
+                            CommonData.TROUBLE_IP = ip.Value;
+                            LogDeal.addVariableToLog(dm, "TROUBLE_IP", ip.Value);
                         }
                     }
                 }
@@ -234,9 +234,7 @@ namespace dotNetBar
             }
             else
             {
-                // This failure notice is anchored to the peer panel, although it reports the local
-                // device.
-                Util.notification(oppositeEndExpandPanel, "设备添加失败！", eToastPosition.TopRight);
+                Util.notification(chooseProductExpandPanel, "设备添加失败！", eToastPosition.TopRight);
                 addDeviceBtn.Text = "添加";
                 addDeviceBtn.Enabled = true;
             }
@@ -289,7 +287,7 @@ namespace dotNetBar
             Match mac = Regex.Match(ipAndMac, patt);
             if (mac.Success)
             {
-                CommonData.TROUBLE_MAC = ipAndMac;
+                CommonData.TROUBLE_MAC = mac.Value;
                 find = true;
             }
 
@@ -327,7 +325,7 @@ namespace dotNetBar
             // Login must finish before the trouble IP lookup and log naming, which write into this
             // device's log model.
             loginDevice(dm);
-            findTroubleIP(dm);     //故障ip查询
+            this.Invoke(new MethodInvoker(() => findTroubleIP(dm)));     //故障ip查询
             createLogName(dm);
 
             //采集本地log
@@ -423,7 +421,7 @@ namespace dotNetBar
                     }
                     catch (Exception er)
                     {
-                        Util.msgHint("ipsec故障场景无法识别！");
+                        this.Invoke(new MethodInvoker(() => Util.msgHint("ipsec故障场景无法识别！")));
                         logger.Error("ipsec故障场景解析错误！", er);
                     }
                     CommonData.ButtonFunctionType = CommonData.CollectFunctionType.IPSEC;
@@ -438,10 +436,13 @@ namespace dotNetBar
                     }
                     catch (Exception er)
                     {
-                        Util.msgHint("故障场景无法识别,请手动选择！！！");
+                        this.Invoke(new MethodInvoker(() => Util.msgHint("故障场景无法识别,请手动选择！！！")));
                         logger.Error("故障场景解析错误！", er);
-                        DiagnosticsChooseForm dcf = new DiagnosticsChooseForm();
-                        dcf.ShowDialog();
+                        this.Invoke(new MethodInvoker(() =>
+                        {
+                            DiagnosticsChooseForm dcf = new DiagnosticsChooseForm();
+                            dcf.ShowDialog();
+                        }));
                     }
                 }
             } else
@@ -450,8 +451,11 @@ namespace dotNetBar
                 // fall back to EG.
                 if (CommonData.INTERNAL_VERSION)
                 {
-                    DiagnosticsChooseForm dcf = new DiagnosticsChooseForm();
-                    dcf.ShowDialog();
+                    this.Invoke(new MethodInvoker(() =>
+                    {
+                        DiagnosticsChooseForm dcf = new DiagnosticsChooseForm();
+                        dcf.ShowDialog();
+                    }));
                 }
                 else
                 {
@@ -489,8 +493,9 @@ namespace dotNetBar
                     }
                     else
                     {
-                        // If there is no log name, the method returns with the loading indicator
-                        // still on and no tabs created.
+                        // If there is no log name, the method hides the loading indicator and
+                        // returns with no tabs created.
+                        diagnosticLoading(false);
                         return;
                     }
                 }
@@ -504,7 +509,11 @@ namespace dotNetBar
             {
                 LogAnalyzeModel lm = fillLogModel(logFiles[index]);
                 // 如果解析失败，则return
-                if (lm == null) return;
+                if (lm == null)
+                {
+                    diagnosticLoading(false);
+                    return;
+                }
                 lm.TabIndex = index;
                 logList.Add(lm);
                 //赋值resultPanel的值，便于按钮的详情提示
@@ -855,11 +864,11 @@ namespace dotNetBar
         /// <param name="diagModel"></param>
         private void showDettail(DiagnosticsModel diagModel)
         {
-            // Only one detail window is kept. The previous one is hidden before a new one replaces
+            // Only one detail window is kept. The previous one is closed before a new one replaces
             // it.
             if (frmResult != null)
             {
-                frmResult.Hide();
+                frmResult.Close();
             }
             frmResult = new FormResult(diagModel);
             frmResult.StartPosition = FormStartPosition.CenterScreen;

@@ -587,15 +587,18 @@ namespace dotNetBar
                 // The fill starts at x = 0 so the highlight covers the full item width.
                 Rectangle allRect = new Rectangle(0, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
                 e.Graphics.FillRectangle(brush, allRect);
+                brush.Dispose();
 
                 //画外边框
                 Pen borderPen = new Pen(Color.FromArgb(245, 245, 245));
                 e.Graphics.DrawRectangle(borderPen, allRect);
+                borderPen.Dispose();
             }
             else
             {
                 SolidBrush panelBackBrush = new SolidBrush(Color.WhiteSmoke);
                 e.Graphics.FillRectangle(panelBackBrush, e.Bounds);
+                panelBackBrush.Dispose();
             }
 
 
@@ -627,8 +630,11 @@ namespace dotNetBar
                 string s = historyDeviceBox.Items[e.Index].ToString();
                 StringFormat stringFormat = new StringFormat();
                 stringFormat.LineAlignment = StringAlignment.Center;
-                e.Graphics.DrawString(s, new Font("宋体", 10), Brushes.Black,
+                Font font = new Font("宋体", 10);
+                e.Graphics.DrawString(s, font, Brushes.Black,
                     textRect, stringFormat);
+                font.Dispose();
+                stringFormat.Dispose();
             }
         }
         #endregion

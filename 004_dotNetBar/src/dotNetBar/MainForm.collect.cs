@@ -229,8 +229,11 @@ namespace dotNetBar
                         deviceCommd.ExcuteCommandList(dm, cmdModule[index]);
                         swT.Stop();
                         // threadTimeList is a shared list, and several worker threads add to it
-                        // concurrently.
-                        collectTime.threadTimeList.Add((int)swT.Elapsed.TotalSeconds);
+                        // concurrently, so each add holds its lock.
+                        lock (collectTime.threadTimeList)
+                        {
+                            collectTime.threadTimeList.Add((int)swT.Elapsed.TotalSeconds);
+                        }
                         // Signals completion. If ExcuteCommandList throws, this Set is never
                         // reached and WaitAll below blocks forever.
                         watchers[index].Set();

@@ -637,6 +637,10 @@ namespace dotNetBar
 		/// </summary>
 		public void bwCompletechooseDevice(object sender, RunWorkerCompletedEventArgs e)
 		{
+			if (e.Error != null)
+			{
+				MainForm.logger.Error("更换电脑检查失败：", e.Error);
+			}
 			this.chooseDevice();
 		}
 

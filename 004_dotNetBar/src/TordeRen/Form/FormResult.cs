@@ -249,7 +249,7 @@ namespace TordeRen.Form
             LinkLabel button = sender as LinkLabel;
             if (this.fsd != null)
             {
-                this.fsd.Hide();
+                this.fsd.Close();
             }
             // The label text is the dictionary key, so a title not added to linkLabelDict throws
             // here.
