@@ -63,10 +63,8 @@ namespace dotNetBar
                 switch (CommonData.SELECT_DIAGNOSTICS_VERSION)
                 {
                     case CommonData.DIAGNOSTICS_VERSION.NBR11:
-                        // Only the last GigabitEthernet line in the brief output is taken, with a
-                        // single digit on each side of the slash. "GigabitEthernet 0/10" therefore
-                        // captures as "GigabitEthernet 0/1".
-                        regex = ".*(GigabitEthernet \\d/\\d).*";
+                        // Only the last GigabitEthernet line in the brief output is taken.
+                        regex = ".*(GigabitEthernet \\d+/\\d+).*";
                         mcs = Regex.Matches(tmpResult, regex, RegexOptions.IgnoreCase);
                         if (mcs.Count > 0)
                         {
@@ -155,7 +153,7 @@ namespace dotNetBar
                                 tmpResult = ListCommand["show ip interface brief"];
                                 if (!string.IsNullOrEmpty(tmpResult))
                                 {
-                                    regex = ".*(GigabitEthernet \\d/\\d).*";
+                                    regex = ".*(GigabitEthernet \\d+/\\d+).*";
                                     mcs = Regex.Matches(tmpResult, regex, RegexOptions.IgnoreCase);
                                     if (mcs.Count > 0)
                                     {
@@ -169,15 +167,15 @@ namespace dotNetBar
                                     bool hasValue = false;
                                     foreach (var item in TrueInfo)
                                     {
-                                        // The pattern does not use the loop item, so every pass
-                                        // runs the same search. The first GigabitEthernet line
-                                        // containing "up" anywhere after it is chosen.
-                                        regex = "(GigabitEthernet \\d+/\\d+) .* up *";
+                                        // The first WAN port whose brief line shows "up" after
+                                        // its name is chosen.
+                                        regex = "(" + item + ") .* up *";
                                         m = Regex.Match(tmpResult, regex, RegexOptions.IgnoreCase);
                                         if (m.Success)
                                         {
                                             TROUBLE_PORT = m.Groups[1].Value.Trim();
                                             hasValue = true;
+                                            busy = true;
                                             break;
                                         }
                                     }
@@ -191,6 +189,7 @@ namespace dotNetBar
                                         {
                                             TROUBLE_PORT = item.Groups[1].Value.Trim();
                                             hasValue = true;
+                                            busy = true;
                                             break;
                                         }
                                     }
@@ -300,9 +299,8 @@ namespace dotNetBar
 
 
 
-                        // busy is only set in the default case. The NBR11 case finds TROUBLE_PORT
-                        // but never sets busy, so the sourced ping check below runs only in the
-                        // default case.
+                        // busy is set when either case finds an up WAN or dialer port as
+                        // TROUBLE_PORT.
                         if (busy)//到这里说明有查到端口
                         {
                             // The key must match the saved command text exactly, in the form "ping
@@ -346,9 +344,7 @@ namespace dotNetBar
                         }
                         else
                         {
-                            // This uses "show route", while the other route checks use "show ip
-                            // route".
-                            tmpResult = ListCommand["show route " + CommonData.TROUBLE_IP];
+                            tmpResult = ListCommand["show ip route " + CommonData.TROUBLE_IP];
                             if (!string.IsNullOrEmpty(tmpResult))
                             {
                                 if (tmpResult.Contains("% Network not in table"))
@@ -397,9 +393,9 @@ namespace dotNetBar
                             string tmpPorts = "";
                             foreach (Match point in mcs)
                             {
-                                // The matched names are joined with no separator, so two names run
-                                // together. TrimEnd(',') only removes commas at the very end.
-                                tmpPorts += point.Groups[1].Value.Trim();
+                                // The matched names are joined with commas, and the last comma is
+                                // trimmed below.
+                                tmpPorts += point.Groups[1].Value.Trim() + ",";
                             }
                             if (tmpPorts.Length > 0)
                             {
@@ -507,9 +503,9 @@ namespace dotNetBar
                             mcs = Regex.Matches(tmpResult, regex);
                             foreach (Match item in mcs)
                             {
-                                // Groups[0] is the whole match, so this disable string is compared
-                                // against the match itself.
-                                if (!item.Value.Contains("app route priority-num " + item.Groups[0].Value.Trim() + " disable"))
+                                // A rule whose priority number is disabled is not an application
+                                // exit.
+                                if (!item.Value.Contains("app route priority-num " + item.Groups[1].Value.Trim() + " disable"))
                                 {
                                     appInterfaces.Add(item.Groups[2].Value.Trim());
                                 }
@@ -1013,9 +1009,9 @@ namespace dotNetBar
                                     }
                                 }
                             }
-                            // Group 1 holds only "dialer" without its number, so tmpList3 gets the
-                            // bare word "dialer".
-                            mcs = Regex.Matches(str, @".+is directly connected, (dialer {0,1})\d+", RegexOptions.IgnoreCase);
+                            // A default route directly connected through a dialer puts that dialer
+                            // in tmpList3.
+                            mcs = Regex.Matches(str, @".+is directly connected, (dialer {0,1}\d+)", RegexOptions.IgnoreCase);
                             if (mcs.Count > 0)
                             {
                                 foreach (Match item in mcs)
@@ -1157,13 +1153,10 @@ namespace dotNetBar
                                     m = Regex.Match(tmpResult, regex, RegexOptions.IgnoreCase);
                                     if (m.Success)
                                     {
-                                        // tmpResult is replaced with the configuration here, so
-                                        // the next pass of the loop matches port states against
-                                        // the configuration instead of the brief output.
-                                        tmpResult = ListCommand["show running-config"];
+                                        string runConfig = ListCommand["show running-config"];
                                         TROUBLE_PORT = m.Groups[1].Value.Trim();
                                         regex = "interface " + TROUBLE_PORT + " *\\r?\\n[\\s\\S]*?\\r?\\n!";
-                                        m = Regex.Match(tmpResult, regex);
+                                        m = Regex.Match(runConfig, regex);
                                         if (m.Success)
                                         {
                                             if (m.Value.Contains("ip nat inside"))
@@ -1291,11 +1284,10 @@ namespace dotNetBar
                                                 hasMatch = false;
                                                 foreach (string wanPort in tmpList3)
                                                 {
-                                                    // The pattern does not use the pool name, so any
-                                                    // pool block that matches the WAN port counts. Only
-                                                    // the first WAN port without a match is reported, as
-                                                    // finding 18.
-                                                    regex = "ip nat pool \\S+ prefix-length \\d+\\r?\\n( +.+\\r?\\n)* +.+match interface " + wanPort;
+                                                    // The overload pool's own block must match the WAN
+                                                    // port. Only the first WAN port without a match is
+                                                    // reported, as finding 18.
+                                                    regex = "ip nat pool " + natPool + " prefix-length \\d+\\r?\\n( +.+\\r?\\n)* +.+match interface " + wanPort;
                                                     if (!Regex.IsMatch(tmpResult, regex, RegexOptions.IgnoreCase) && !isbreak)
                                                     {
                                                         diagnosticsResult.addResult(18, new string[] { wanPort });
@@ -1804,15 +1796,14 @@ namespace dotNetBar
                         tmpMac = m.Groups[1].Value.Trim();
                     }
                 }
-                // No space is added, so the key is "show arp" joined straight to the IP.
-                tmpResult = ListCommand["show arp" + CommonData.TROUBLE_IP];
+                tmpResult = ListCommand["show ip route " + CommonData.TROUBLE_IP];
                 if (!string.IsNullOrEmpty(tmpResult))
                 {
-                    if (tmpResult.Contains("generated by \"connected\""))
+                    if (tmpResult.Contains("generated by \"connected\"") && !string.IsNullOrEmpty(tmpMac))
                     {
-                        // The target's ARP MAC matching the known MAC is finding 6. Otherwise
-                        // finding 10 records both MACs.
-                        if (CommonData.TROUBLE_MAC.Equals(tmpMac))
+                        // A directly connected target with an ARP entry is finding 6 when its MAC
+                        // is unknown or the same. Otherwise finding 10 records both MACs.
+                        if (string.IsNullOrEmpty(CommonData.TROUBLE_MAC) || CommonData.TROUBLE_MAC.Equals(tmpMac))
                         {
                             diagnosticsResult.addResult(6);
                         }
