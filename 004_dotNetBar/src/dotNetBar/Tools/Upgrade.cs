@@ -55,7 +55,7 @@ namespace dotNetBar.Tools
                     
                 }
             }
-            catch (UnauthorizedAccessException accessE)
+            catch (AccessViolationException accessE)
             {
                 new FormDesign.Hint("工具运行失败，请以管理员身份运行工具！", false);
                 logger.Error("工具运行失败，请以管理员身份运行工具！：", accessE);
