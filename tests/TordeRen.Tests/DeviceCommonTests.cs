@@ -15,24 +15,17 @@ namespace TordeRen.Tests
     /// </summary>
     public class DeviceCommonTests
     {
-        static List<DiagnosticsModel> diagnose(string file, CommonData.CollectFunctionType scene)
-        {
-            LogAnalyzeModel lm = LogAnalyze.GetLogAnalyzeModelByPath(new LogAnalyzeModel(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", file)));
-            CommonData.ButtonFunctionType = scene;
-            return new Diagnostics(lm).diagnostices();
-        }
-
         [Fact]
         public void PortMapLogWithoutRunningConfigIsStillDiagnosed()
         {
-            Assert.Contains(diagnose("i14_portmap_noconfig.txt", CommonData.CollectFunctionType.PORT_MAP), d => d.ID == 63);
+            Assert.Contains(DiagnosisTests.diagnose("i14_portmap_noconfig.txt", CommonData.CollectFunctionType.PORT_MAP), d => d.ID == 63);
         }
 
         [Fact]
         public void TroubleHostBehindAStaticRouteChecksTheNextHopsLanPort()
         {
             // 192.168.5.88 goes by a static route to 192.168.2.254, reached through GigabitEthernet 0/2 at 100M
-            Assert.Contains(diagnose("i14_evdo_static.txt", CommonData.CollectFunctionType.EVDO), d => d.ID == 10 && d.Result.Contains("GigabitEthernet 0/2"));
+            Assert.Contains(DiagnosisTests.diagnose("i14_evdo_static.txt", CommonData.CollectFunctionType.EVDO), d => d.ID == 10 && d.Result.Contains("GigabitEthernet 0/2"));
         }
 
         [Fact]

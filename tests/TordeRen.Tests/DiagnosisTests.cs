@@ -38,6 +38,14 @@ namespace TordeRen.Tests
             return new Diagnostics(lm).diagnostices();
         }
 
+        /// <summary>A log diagnosed in the scene it was collected for.</summary>
+        internal static List<DiagnosticsModel> diagnose(string file, CommonData.CollectFunctionType scene)
+        {
+            LogAnalyzeModel lm = analyze(file);
+            CommonData.ButtonFunctionType = scene;
+            return new Diagnostics(lm).diagnostices();
+        }
+
         [Fact]
         public void PortMapLogFindsMissingNatOutsideAndFillsTheRuleParameters()
         {

@@ -17,9 +17,7 @@ namespace TordeRen.Tests
     {
         static List<DiagnosticsModel> diagnose()
         {
-            CommonData.ButtonFunctionType = CommonData.CollectFunctionType.EVDO;
-            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "i15_lmbas.txt");
-            return new Diagnostics(LogAnalyze.GetLogAnalyzeModelByPath(new LogAnalyzeModel(file))).diagnostices();
+            return DiagnosisTests.diagnose("i15_lmbas.txt", CommonData.CollectFunctionType.EVDO);
         }
 
         [Theory]

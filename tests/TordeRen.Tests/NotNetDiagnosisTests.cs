@@ -17,9 +17,7 @@ namespace TordeRen.Tests
     {
         static List<DiagnosticsModel> diagnose(string file)
         {
-            LogAnalyzeModel lm = LogAnalyze.GetLogAnalyzeModelByPath(new LogAnalyzeModel(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", file)));
-            CommonData.ButtonFunctionType = CommonData.CollectFunctionType.NOT_NET;
-            return new Diagnostics(lm).diagnostices();
+            return DiagnosisTests.diagnose(file, CommonData.CollectFunctionType.NOT_NET);
         }
 
         [Theory]

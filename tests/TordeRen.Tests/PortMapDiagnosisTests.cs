@@ -17,10 +17,7 @@ namespace TordeRen.Tests
     {
         static List<DiagnosticsModel> diagnose()
         {
-            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "i20_portmap.txt");
-            LogAnalyzeModel lm = LogAnalyze.GetLogAnalyzeModelByPath(new LogAnalyzeModel(file));
-            CommonData.ButtonFunctionType = CommonData.CollectFunctionType.PORT_MAP;
-            return new Diagnostics(lm).diagnostices();
+            return DiagnosisTests.diagnose("i20_portmap.txt", CommonData.CollectFunctionType.PORT_MAP);
         }
 
         [Theory]
