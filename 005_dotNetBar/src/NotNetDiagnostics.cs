@@ -503,9 +503,9 @@ namespace dotNetBar
                             mcs = Regex.Matches(tmpResult, regex);
                             foreach (Match item in mcs)
                             {
-                                // A rule whose priority number is disabled is not an application
-                                // exit.
-                                if (!item.Value.Contains("app route priority-num " + item.Groups[1].Value.Trim() + " disable"))
+                                // A rule whose priority number is disabled elsewhere in the
+                                // configuration is not an application exit.
+                                if (!tmpResult.Contains("app route priority-num " + item.Groups[1].Value.Trim() + " disable"))
                                 {
                                     appInterfaces.Add(item.Groups[2].Value.Trim());
                                 }
@@ -514,7 +514,7 @@ namespace dotNetBar
                             mcs = Regex.Matches(tmpResult, regex);
                             foreach (Match item in mcs)
                             {
-                                if (!item.Value.Contains("app route priority-num " + item.Groups[1].Value.Trim() + " disable"))
+                                if (!tmpResult.Contains("app route priority-num " + item.Groups[1].Value.Trim() + " disable"))
                                 {
                                     // The group block runs from "interface-group NAME" to the
                                     // first "!" line. It is matched without ignoring case, unlike

@@ -46,5 +46,13 @@ namespace TordeRen.Tests
             Assert.Contains("interface GigabitEthernet 0/0", noNat.InfomationList[0].Key);
             Assert.Contains("interface GigabitEthernet 0/1", noNat.InfomationList[0].Key);
         }
+
+        [Fact]
+        public void DisabledAppRouteRulesGiveNoApplicationExit()
+        {
+            List<DiagnosticsModel> exits = diagnose("i19_wan.txt").Where(d => d.ID == 78 || d.ID == 79).ToList();
+            Assert.Equal(79, Assert.Single(exits).ID);
+            Assert.Contains("GigabitEthernet 0/2", exits[0].Result);
+        }
     }
 }
