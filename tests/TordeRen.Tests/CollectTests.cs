@@ -11,7 +11,7 @@ using Xunit;
 
 namespace TordeRen.Tests
 {
-    /// <summary>J6: the device commands of a scene collected from the device stand-in, saved and read back.</summary>
+    /// <summary>The device commands of a scene collected from the device stand-in, saved and read back.</summary>
     public class CollectTests : IClassFixture<DeviceStandInFixture>
     {
         private const string TroubleIP = "192.168.10.23";

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TordeRen.Tests
 {
-    /// <summary>J2-J4: telnet login through ConnectTest against the device stand-in; the saved device list.</summary>
+    /// <summary>Telnet login through ConnectTest against the device stand-in; the saved device list.</summary>
     public class TelnetTests : IClassFixture<DeviceStandInFixture>
     {
         private readonly DeviceStandInFixture standIn;
