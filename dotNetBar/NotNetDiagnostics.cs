@@ -1578,13 +1578,13 @@ namespace dotNetBar
                             }
                         }
 
-                        // uhb starts at -1 and adds each flow's count. It ends at -1 only when
+                        // flowCount starts at -1 and adds each flow's count. It ends at -1 only when
                         // there are no such flows or all counts add to zero.
-                        int uhb = -1;
+                        int flowCount = -1;
                         foreach (var tmp in tmpListkey)
                         {
                             ///目标地址+目的端口+数量
-                            uhb += int.Parse(tmp.Split(',')[2]);
+                            flowCount += int.Parse(tmp.Split(',')[2]);
                             // Any destination port other than 80, 443 or 8080 counts as non-web
                             // traffic.
                             if (!hasMactch && tmp.Split(',')[1] != "80" &&
@@ -1593,7 +1593,7 @@ namespace dotNetBar
                                 hasMactch = true;
                             }
                         }
-                        if (uhb == -1)
+                        if (flowCount == -1)
                         {
                             //没有TROUBLE_IP的任何流表信息
                             DiagnosticsModel model = diagnosticsResult.GetResult(35);
@@ -1604,7 +1604,7 @@ namespace dotNetBar
                                 model.InfomationList[0] = new KeyValuePair<string, int>("没有{x.x.x.x}的任何流表信息", 35);
                             }
                             diagnosticsResult.listResult.Add(model);
-                            // hasMactch can only be false here, because uhb being -1 means no flow
+                            // hasMactch can only be false here, because flowCount being -1 means no flow
                             // was listed.
                             if (!hasMactch)
                             {
