@@ -133,7 +133,7 @@ namespace dotNetBar
                 // looking for a WAN port to test a sourced ping from.
                 if (tmpResult.Contains("!"))//ping通了
                 {
-                    bool busy = false;
+                    bool hasTroublePort = false;
                     tmpResult = ListCommand["show running-config"];
                     if (!string.IsNullOrEmpty(tmpResult))
                     {
@@ -175,7 +175,7 @@ namespace dotNetBar
                                         {
                                             TROUBLE_PORT = m.Groups[1].Value.Trim();
                                             hasValue = true;
-                                            busy = true;
+                                            hasTroublePort = true;
                                             break;
                                         }
                                     }
@@ -189,7 +189,7 @@ namespace dotNetBar
                                         {
                                             TROUBLE_PORT = item.Groups[1].Value.Trim();
                                             hasValue = true;
-                                            busy = true;
+                                            hasTroublePort = true;
                                             break;
                                         }
                                     }
@@ -276,7 +276,7 @@ namespace dotNetBar
                                             if (m.Success)
                                             {
                                                 TROUBLE_PORT = m.Groups[1].Value.Trim();
-                                                busy = true;
+                                                hasTroublePort = true;
                                             }
                                             else
                                             {
@@ -288,7 +288,7 @@ namespace dotNetBar
                                                 if (m.Success)
                                                 {
                                                     TROUBLE_PORT = m.Groups[1].Value.Trim();
-                                                    busy = true;
+                                                    hasTroublePort = true;
                                                 }
                                             }
                                         }
@@ -299,9 +299,9 @@ namespace dotNetBar
 
 
 
-                        // busy is set when either case finds an up WAN or dialer port as
+                        // hasTroublePort is set when either case finds an up WAN or dialer port as
                         // TROUBLE_PORT.
-                        if (busy)//到这里说明有查到端口
+                        if (hasTroublePort)//到这里说明有查到端口
                         {
                             // The key must match the saved command text exactly, in the form "ping
                             // <ip> source <port>".
