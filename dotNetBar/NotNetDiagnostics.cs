@@ -1061,16 +1061,16 @@ namespace dotNetBar
                                             m = Regex.Match(tmpResult, regex, RegexOptions.IgnoreCase);
                                             if (m.Success)
                                             {
-                                                string tIP = m.Groups[1].Value.Trim();
-                                                if (!allWanPorts.Contains(tIP))
+                                                string nexthop = m.Groups[1].Value.Trim();
+                                                if (!allWanPorts.Contains(nexthop))
                                                 {
-                                                    diagnosticsResult.addResult(94, new string[] { tIP });
+                                                    diagnosticsResult.addResult(94, new string[] { nexthop });
                                                 }
                                                 else
                                                 {
-                                                    if (!tmpList3.Contains(tIP))
+                                                    if (!tmpList3.Contains(nexthop))
                                                     {
-                                                        tmpList3.Add(tIP);
+                                                        tmpList3.Add(nexthop);
                                                     }
                                                     tmpResult = ListCommand["ping " + ip];
                                                     if (!string.IsNullOrEmpty(tmpResult))
@@ -1086,11 +1086,11 @@ namespace dotNetBar
                                                                 regex = ip + " .+ \\S{4}\\.\\S{4}\\.\\S{4}";
                                                                 if (Regex.IsMatch(tmpResult, regex, RegexOptions.IgnoreCase))
                                                                 {
-                                                                    diagnosticsResult.addResult(100, new string[] { tIP });
+                                                                    diagnosticsResult.addResult(100, new string[] { nexthop });
                                                                 }
                                                                 else
                                                                 {
-                                                                    diagnosticsResult.addResult(99, new string[] { tIP });
+                                                                    diagnosticsResult.addResult(99, new string[] { nexthop });
                                                                 }
                                                             }
                                                         }
