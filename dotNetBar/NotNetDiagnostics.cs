@@ -133,7 +133,7 @@ namespace dotNetBar
                 // looking for a WAN port to test a sourced ping from.
                 if (tmpResult.Contains("!"))//ping通了
                 {
-                    bool busy = false;
+                    bool hasTroublePort = false;
                     tmpResult = ListCommand["show running-config"];
                     if (!string.IsNullOrEmpty(tmpResult))
                     {
@@ -175,7 +175,7 @@ namespace dotNetBar
                                         {
                                             TROUBLE_PORT = m.Groups[1].Value.Trim();
                                             hasValue = true;
-                                            busy = true;
+                                            hasTroublePort = true;
                                             break;
                                         }
                                     }
@@ -189,7 +189,7 @@ namespace dotNetBar
                                         {
                                             TROUBLE_PORT = item.Groups[1].Value.Trim();
                                             hasValue = true;
-                                            busy = true;
+                                            hasTroublePort = true;
                                             break;
                                         }
                                     }
@@ -276,7 +276,7 @@ namespace dotNetBar
                                             if (m.Success)
                                             {
                                                 TROUBLE_PORT = m.Groups[1].Value.Trim();
-                                                busy = true;
+                                                hasTroublePort = true;
                                             }
                                             else
                                             {
@@ -288,7 +288,7 @@ namespace dotNetBar
                                                 if (m.Success)
                                                 {
                                                     TROUBLE_PORT = m.Groups[1].Value.Trim();
-                                                    busy = true;
+                                                    hasTroublePort = true;
                                                 }
                                             }
                                         }
@@ -299,9 +299,9 @@ namespace dotNetBar
 
 
 
-                        // busy is set when either case finds an up WAN or dialer port as
+                        // hasTroublePort is set when either case finds an up WAN or dialer port as
                         // TROUBLE_PORT.
-                        if (busy)//到这里说明有查到端口
+                        if (hasTroublePort)//到这里说明有查到端口
                         {
                             // The key must match the saved command text exactly, in the form "ping
                             // <ip> source <port>".
@@ -1061,16 +1061,16 @@ namespace dotNetBar
                                             m = Regex.Match(tmpResult, regex, RegexOptions.IgnoreCase);
                                             if (m.Success)
                                             {
-                                                string tIP = m.Groups[1].Value.Trim();
-                                                if (!allWanPorts.Contains(tIP))
+                                                string nexthop = m.Groups[1].Value.Trim();
+                                                if (!allWanPorts.Contains(nexthop))
                                                 {
-                                                    diagnosticsResult.addResult(94, new string[] { tIP });
+                                                    diagnosticsResult.addResult(94, new string[] { nexthop });
                                                 }
                                                 else
                                                 {
-                                                    if (!tmpList3.Contains(tIP))
+                                                    if (!tmpList3.Contains(nexthop))
                                                     {
-                                                        tmpList3.Add(tIP);
+                                                        tmpList3.Add(nexthop);
                                                     }
                                                     tmpResult = ListCommand["ping " + ip];
                                                     if (!string.IsNullOrEmpty(tmpResult))
@@ -1086,11 +1086,11 @@ namespace dotNetBar
                                                                 regex = ip + " .+ \\S{4}\\.\\S{4}\\.\\S{4}";
                                                                 if (Regex.IsMatch(tmpResult, regex, RegexOptions.IgnoreCase))
                                                                 {
-                                                                    diagnosticsResult.addResult(100, new string[] { tIP });
+                                                                    diagnosticsResult.addResult(100, new string[] { nexthop });
                                                                 }
                                                                 else
                                                                 {
-                                                                    diagnosticsResult.addResult(99, new string[] { tIP });
+                                                                    diagnosticsResult.addResult(99, new string[] { nexthop });
                                                                 }
                                                             }
                                                         }
@@ -1578,13 +1578,13 @@ namespace dotNetBar
                             }
                         }
 
-                        // uhb starts at -1 and adds each flow's count. It ends at -1 only when
+                        // flowCount starts at -1 and adds each flow's count. It ends at -1 only when
                         // there are no such flows or all counts add to zero.
-                        int uhb = -1;
+                        int flowCount = -1;
                         foreach (var tmp in tmpListkey)
                         {
                             ///目标地址+目的端口+数量
-                            uhb += int.Parse(tmp.Split(',')[2]);
+                            flowCount += int.Parse(tmp.Split(',')[2]);
                             // Any destination port other than 80, 443 or 8080 counts as non-web
                             // traffic.
                             if (!hasMactch && tmp.Split(',')[1] != "80" &&
@@ -1593,7 +1593,7 @@ namespace dotNetBar
                                 hasMactch = true;
                             }
                         }
-                        if (uhb == -1)
+                        if (flowCount == -1)
                         {
                             //没有TROUBLE_IP的任何流表信息
                             DiagnosticsModel model = diagnosticsResult.GetResult(35);
@@ -1604,7 +1604,7 @@ namespace dotNetBar
                                 model.InfomationList[0] = new KeyValuePair<string, int>("没有{x.x.x.x}的任何流表信息", 35);
                             }
                             diagnosticsResult.listResult.Add(model);
-                            // hasMactch can only be false here, because uhb being -1 means no flow
+                            // hasMactch can only be false here, because flowCount being -1 means no flow
                             // was listed.
                             if (!hasMactch)
                             {
