@@ -53,8 +53,8 @@ namespace DeviceCommon.Service
         /// </summary>
         public CommonDiagnostics(LogAnalyzeModel logAnalyzeModel)
         {
-            // The field must be assigned before findLogByVariable runs, and ListCommand must be
-            // set before it, because that method reads commands through cmdList.
+            // ListCommand must be set before findLogByVariable runs, because that method reads
+            // commands through cmdList.
             this.logAnalyzeModel = logAnalyzeModel;
 
 
@@ -209,7 +209,7 @@ namespace DeviceCommon.Service
             if (!String.IsNullOrEmpty(strcmd))
             {
                 // With status false the pattern accepts up or down in both state columns. The
-                // default pattern needs a line that ends in "up".
+                // default pattern needs "up" somewhere after the yes/no column.
                 if (!status)
                 {
                     patten = @"(.+)  .+(\d+\.\d+\.\d+\.\d+)/\d+ *(?:yes|no) .+(?:up|down) +(?:up|down) *";
@@ -647,8 +647,8 @@ namespace DeviceCommon.Service
                 {
                     patten += @" +(\S+)";
                 }
-                // Matches can cross line breaks, because " +" does not and \S+ does not either,
-                // but tokens are taken in runs of colNum on each line. Fewer tokens on a line can
+                // Matches cannot cross line breaks, because neither " +" nor \S+ matches one, so
+                // tokens are taken in runs of colNum on each line. Fewer tokens on a line can
                 // leave a short run unmatched.
                 matches = Regex.Matches(match.Value, patten);
                 for (int i = 0; i < matches.Count; i++)
@@ -697,10 +697,9 @@ namespace DeviceCommon.Service
             match = Regex.Match(strcmd, patten);
             if (match.Success)
             {
-                // When both ip-host and mac appear on one line, the first pattern has already
-                // stored the host, so the host appears twice before "、mac". Its pattern ended with
-                // \r?\n, so it only matches when mac is absent. This makes the two forms
-                // exclusive.
+                // When both ip-host and mac appear on one line, the first pattern has not stored
+                // the host: it ended with \r?\n, so it only matches when mac is absent. This makes
+                // the two forms exclusive.
                 ipHostMac += match.Groups[2].Value;
                 ipHostMac += "、" + match.Groups[3].Value;
             }
