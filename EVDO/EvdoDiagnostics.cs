@@ -813,7 +813,7 @@ namespace EVDO
                     if (ii > 200000)
                     {
                         updownlist.Add(mip.Groups[2].Value);
-                        updonwnlist1.Add((Convert.ToInt32(ii) / 1000).ToString());
+                        updonwnlist1.Add((ii / 1000).ToString());
                     }
                 }
 
