@@ -693,8 +693,8 @@ namespace EVDO
                 }
 
                 #region Mode02【20】在没有配置出流量控制策略的前提基础上，请查看流量控制策略是否应用在某个接口上。
-                bool flag1 = true;
-                // flag1 stays true only when no up WAN interface block mentions flow-policy.
+                bool noFlowPolicy = true;
+                // noFlowPolicy stays true only when no up WAN interface block mentions flow-policy.
                 foreach (string str in wanupls)
                 {
                     pattern = @"(?:\r?\n|^)interface " + str + @"[\s\S]*?!";
@@ -705,13 +705,13 @@ namespace EVDO
                         Match m2 = Regex.Match(m.Value, pattern);
                         if (m2.Success)
                         {
-                            flag1 = false;
+                            noFlowPolicy = false;
                         }
                     }
                 }
 
                 // 所有接口都没有添加流量策略
-                if (flag1)
+                if (noFlowPolicy)
                 {
                     evdoAddResult(20, null, new string[] { commonDiagnostics.listConverToRegex(wanupls, null) }, null);
                     // Clear the flag first and then purge, so that results 21–42 added earlier and
@@ -724,7 +724,7 @@ namespace EVDO
                 #region Mode02【21】有部分接口未配置流量控制策略，请核查有事否存在异常。
                 // Rule 21 runs only when at least one WAN has a policy. The outer loop stops at
                 // the first such WAN and reports it if any other up WAN lacks one.
-                if (!flag1)
+                if (!noFlowPolicy)
                 {
                     foreach (string str in wanupls)
                     {
@@ -738,7 +738,7 @@ namespace EVDO
                             {
                                 //存在接口
                                 List<string> ls = new List<string>();
-                                bool flag2 = false;
+                                bool missingPolicy = false;
                                 foreach (string listerIf in wanupls)
                                 {
                                     // This pattern needs a newline before "interface" and no "!"
@@ -751,13 +751,13 @@ namespace EVDO
                                         m2 = Regex.Match(m.Value, pattern);
                                         if (!m2.Success)
                                         {
-                                            flag2 = true;
+                                            missingPolicy = true;
                                             ls.Add(listerIf);
                                         }
                                     }
                                 }
 
-                                if (flag2)
+                                if (missingPolicy)
                                 {
                                     evdoAddResult(21, new string[] { str }, new string[] { str }, new string[] { str });
                                 }
