@@ -2016,7 +2016,7 @@ namespace EVDO
                 List<string> wanlist15 = new List<string>();
                 List<string> wanlist16 = new List<string>();
                 List<string> wanlist17 = new List<string>();
-                bool flag3 = true;
+                bool noNatOutside = true;
                 string filas1 = "";
                 foreach (Match m1 in mc)
                 {
@@ -2029,7 +2029,7 @@ namespace EVDO
 
                         if (wanupls.Contains(m1.Groups[1].Value.Trim()))
                         {
-                            flag3 = false;
+                            noNatOutside = false;
                         }
                     }
 
@@ -2050,7 +2050,7 @@ namespace EVDO
                 wanlist17 = wanlist15.Union(wanlist16).ToList();
 
                 // Rule 86 fires when no up WAN interface block has "ip nat outside".
-                if (flag3)
+                if (noNatOutside)
                 {
                     //Mode02【86】当前已配置NAT出口和认证出口，请确保认证出口接口配置正确。
                     evdoAddResult(86, new string[] { commonDiagnostics.listConverToString(wanupls) }, new string[] { commonDiagnostics.listConverToRegex(wanlist15, wanlist16), filas1 }, new string[] { commonDiagnostics.listConverToString(wanupls) });
