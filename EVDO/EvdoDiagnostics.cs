@@ -2017,7 +2017,7 @@ namespace EVDO
                 List<string> wanlist16 = new List<string>();
                 List<string> wanlist17 = new List<string>();
                 bool noNatOutside = true;
-                string filas1 = "";
+                string dialPoolNumber = "";
                 foreach (Match m1 in mc)
                 {
                     if (m1.Value.Contains("ip nat outside"))
@@ -2037,7 +2037,7 @@ namespace EVDO
                     Match m2 = Regex.Match(m1.Value, pattern);
                     if (m2.Success)
                     {
-                        filas1 = m2.Groups[1].Value.Trim();
+                        dialPoolNumber = m2.Groups[1].Value.Trim();
                         // The dialer's own block, up to its "!", must hold "ip nat outside".
                         pattern = @"![^!]*?interface (dialer " + m2.Groups[1].Value.Trim() + @")[^!]*?ip nat outside[^!]*?!";
                         Match m3 = Regex.Match(result, pattern);
@@ -2053,7 +2053,7 @@ namespace EVDO
                 if (noNatOutside)
                 {
                     //Mode02【86】当前已配置NAT出口和认证出口，请确保认证出口接口配置正确。
-                    evdoAddResult(86, new string[] { commonDiagnostics.listConverToString(wanupls) }, new string[] { commonDiagnostics.listConverToRegex(wanlist15, wanlist16), filas1 }, new string[] { commonDiagnostics.listConverToString(wanupls) });
+                    evdoAddResult(86, new string[] { commonDiagnostics.listConverToString(wanupls) }, new string[] { commonDiagnostics.listConverToRegex(wanlist15, wanlist16), dialPoolNumber }, new string[] { commonDiagnostics.listConverToString(wanupls) });
                 }
 
                 //Mode02【97】未开启防火墙
