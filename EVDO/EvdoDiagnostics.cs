@@ -1438,8 +1438,8 @@ namespace EVDO
                 {
                     // Rule 55 needs at least one blocked item other than the two listed names.
                     // Once that holds, all blocked names are shown.
-                    bool ip1 = (attackls.Where(t => t != "非法DNS" && t != "非法类网页").ToList().Count > 0);
-                    if (ip1)
+                    bool hasOtherBlock = (attackls.Where(t => t != "非法DNS" && t != "非法类网页").ToList().Count > 0);
+                    if (hasOtherBlock)
                     {
                         evdoAddResult(55, new string[] { commonDiagnostics.listConverToString(attackls) }, null, null);
                     }
