@@ -2272,11 +2272,11 @@ namespace EVDO
             if (!string.IsNullOrEmpty(result))
             {
                 // IP fpm users 将Connections列排序然后在取对应的IP地址
-                List<string[]> rre2 = commonDiagnostics.tableOperate("Connections *\\r?\\n", result, 3);
+                List<string[]> fpmUserRows = commonDiagnostics.tableOperate("Connections *\\r?\\n", result, 3);
                 // A longer count is a larger one, so "10" ranks above "9". Column 2 gives the counts
                 // and column 0 gives the matching IPs.
-                iplist = rre2.OrderByDescending(s => s[2].Length).ThenByDescending(s => s[2]).Select(s => s[2]).Take(3).ToList();
-                iplist1 = rre2.OrderByDescending(s => s[2].Length).ThenByDescending(s => s[2]).Select(s => s[0]).Take(3).ToList();
+                iplist = fpmUserRows.OrderByDescending(s => s[2].Length).ThenByDescending(s => s[2]).Select(s => s[2]).Take(3).ToList();
+                iplist1 = fpmUserRows.OrderByDescending(s => s[2].Length).ThenByDescending(s => s[2]).Select(s => s[0]).Take(3).ToList();
 
             }
             //Mode02【96】当前所有session数超过总数session的80%
@@ -2353,13 +2353,13 @@ namespace EVDO
                 //bind_id:    
                 //age_life:   
                 //base_id:    
-                List<string[]> rre3 = commonDiagnostics.tableOperate("==== *\\r?\\n", result, 3);
-                for (int i = 0; i < rre3.Count; i++)
+                List<string[]> ipInfoRows = commonDiagnostics.tableOperate("==== *\\r?\\n", result, 3);
+                for (int i = 0; i < ipInfoRows.Count; i++)
                 {
                     // A row is reported when its second and third columns hold the same text.
-                    if (rre3[i][1] == rre3[i][2])
+                    if (ipInfoRows[i][1] == ipInfoRows[i][2])
                     {
-                        evdoAddResult(109, new string[] {rre3[i][0], rre3[i][2] }, null ,new string[]{rre3[i][0]});
+                        evdoAddResult(109, new string[] {ipInfoRows[i][0], ipInfoRows[i][2] }, null ,new string[]{ipInfoRows[i][0]});
                     }
                 }
             }
