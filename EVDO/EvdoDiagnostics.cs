@@ -2189,9 +2189,9 @@ namespace EVDO
                     totalBytesList1.Add(long.Parse(m1.Groups[4].Value.Trim()));    //转换成long类型
                 }
                 //先排序
-                var l1em = totalBytesList1.OrderByDescending(c => c).Take(3);
+                var top3Bytes = totalBytesList1.OrderByDescending(c => c).Take(3);
 
-                totalBytesList = l1em.ToList();//最大值前3
+                totalBytesList = top3Bytes.ToList();//最大值前3
 
                 for (int i = 0; i < totalBytesList.Count; i++)
                 {
