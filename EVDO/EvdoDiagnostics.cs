@@ -693,8 +693,8 @@ namespace EVDO
                 }
 
                 #region Mode02【20】在没有配置出流量控制策略的前提基础上，请查看流量控制策略是否应用在某个接口上。
-                bool flag1 = true;
-                // flag1 stays true only when no up WAN interface block mentions flow-policy.
+                bool noFlowPolicy = true;
+                // noFlowPolicy stays true only when no up WAN interface block mentions flow-policy.
                 foreach (string str in wanupls)
                 {
                     pattern = @"(?:\r?\n|^)interface " + str + @"[\s\S]*?!";
@@ -705,13 +705,13 @@ namespace EVDO
                         Match m2 = Regex.Match(m.Value, pattern);
                         if (m2.Success)
                         {
-                            flag1 = false;
+                            noFlowPolicy = false;
                         }
                     }
                 }
 
                 // 所有接口都没有添加流量策略
-                if (flag1)
+                if (noFlowPolicy)
                 {
                     evdoAddResult(20, null, new string[] { commonDiagnostics.listConverToRegex(wanupls, null) }, null);
                     // Clear the flag first and then purge, so that results 21–42 added earlier and
@@ -724,7 +724,7 @@ namespace EVDO
                 #region Mode02【21】有部分接口未配置流量控制策略，请核查有事否存在异常。
                 // Rule 21 runs only when at least one WAN has a policy. The outer loop stops at
                 // the first such WAN and reports it if any other up WAN lacks one.
-                if (!flag1)
+                if (!noFlowPolicy)
                 {
                     foreach (string str in wanupls)
                     {
@@ -738,7 +738,7 @@ namespace EVDO
                             {
                                 //存在接口
                                 List<string> ls = new List<string>();
-                                bool flag2 = false;
+                                bool missingPolicy = false;
                                 foreach (string listerIf in wanupls)
                                 {
                                     // This pattern needs a newline before "interface" and no "!"
@@ -751,13 +751,13 @@ namespace EVDO
                                         m2 = Regex.Match(m.Value, pattern);
                                         if (!m2.Success)
                                         {
-                                            flag2 = true;
+                                            missingPolicy = true;
                                             ls.Add(listerIf);
                                         }
                                     }
                                 }
 
-                                if (flag2)
+                                if (missingPolicy)
                                 {
                                     evdoAddResult(21, new string[] { str }, new string[] { str }, new string[] { str });
                                 }
@@ -813,7 +813,7 @@ namespace EVDO
                     if (ii > 200000)
                     {
                         updownlist.Add(mip.Groups[2].Value);
-                        updonwnlist1.Add((Convert.ToInt32(ii) / 1000).ToString());
+                        updonwnlist1.Add((ii / 1000).ToString());
                     }
                 }
 
@@ -1438,8 +1438,8 @@ namespace EVDO
                 {
                     // Rule 55 needs at least one blocked item other than the two listed names.
                     // Once that holds, all blocked names are shown.
-                    bool ip1 = (attackls.Where(t => t != "非法DNS" && t != "非法类网页").ToList().Count > 0);
-                    if (ip1)
+                    bool hasOtherBlock = (attackls.Where(t => t != "非法DNS" && t != "非法类网页").ToList().Count > 0);
+                    if (hasOtherBlock)
                     {
                         evdoAddResult(55, new string[] { commonDiagnostics.listConverToString(attackls) }, null, null);
                     }
@@ -2016,8 +2016,8 @@ namespace EVDO
                 List<string> wanlist15 = new List<string>();
                 List<string> wanlist16 = new List<string>();
                 List<string> wanlist17 = new List<string>();
-                bool flag3 = true;
-                string filas1 = "";
+                bool noNatOutside = true;
+                string dialPoolNumber = "";
                 foreach (Match m1 in mc)
                 {
                     if (m1.Value.Contains("ip nat outside"))
@@ -2029,7 +2029,7 @@ namespace EVDO
 
                         if (wanupls.Contains(m1.Groups[1].Value.Trim()))
                         {
-                            flag3 = false;
+                            noNatOutside = false;
                         }
                     }
 
@@ -2037,7 +2037,7 @@ namespace EVDO
                     Match m2 = Regex.Match(m1.Value, pattern);
                     if (m2.Success)
                     {
-                        filas1 = m2.Groups[1].Value.Trim();
+                        dialPoolNumber = m2.Groups[1].Value.Trim();
                         // The dialer's own block, up to its "!", must hold "ip nat outside".
                         pattern = @"![^!]*?interface (dialer " + m2.Groups[1].Value.Trim() + @")[^!]*?ip nat outside[^!]*?!";
                         Match m3 = Regex.Match(result, pattern);
@@ -2050,10 +2050,10 @@ namespace EVDO
                 wanlist17 = wanlist15.Union(wanlist16).ToList();
 
                 // Rule 86 fires when no up WAN interface block has "ip nat outside".
-                if (flag3)
+                if (noNatOutside)
                 {
                     //Mode02【86】当前已配置NAT出口和认证出口，请确保认证出口接口配置正确。
-                    evdoAddResult(86, new string[] { commonDiagnostics.listConverToString(wanupls) }, new string[] { commonDiagnostics.listConverToRegex(wanlist15, wanlist16), filas1 }, new string[] { commonDiagnostics.listConverToString(wanupls) });
+                    evdoAddResult(86, new string[] { commonDiagnostics.listConverToString(wanupls) }, new string[] { commonDiagnostics.listConverToRegex(wanlist15, wanlist16), dialPoolNumber }, new string[] { commonDiagnostics.listConverToString(wanupls) });
                 }
 
                 //Mode02【97】未开启防火墙
@@ -2189,9 +2189,9 @@ namespace EVDO
                     totalBytesList1.Add(long.Parse(m1.Groups[4].Value.Trim()));    //转换成long类型
                 }
                 //先排序
-                var l1em = totalBytesList1.OrderByDescending(c => c).Take(3);
+                var top3Bytes = totalBytesList1.OrderByDescending(c => c).Take(3);
 
-                totalBytesList = l1em.ToList();//最大值前3
+                totalBytesList = top3Bytes.ToList();//最大值前3
 
                 for (int i = 0; i < totalBytesList.Count; i++)
                 {
@@ -2272,11 +2272,11 @@ namespace EVDO
             if (!string.IsNullOrEmpty(result))
             {
                 // IP fpm users 将Connections列排序然后在取对应的IP地址
-                List<string[]> rre2 = commonDiagnostics.tableOperate("Connections *\\r?\\n", result, 3);
+                List<string[]> fpmUserRows = commonDiagnostics.tableOperate("Connections *\\r?\\n", result, 3);
                 // A longer count is a larger one, so "10" ranks above "9". Column 2 gives the counts
                 // and column 0 gives the matching IPs.
-                iplist = rre2.OrderByDescending(s => s[2].Length).ThenByDescending(s => s[2]).Select(s => s[2]).Take(3).ToList();
-                iplist1 = rre2.OrderByDescending(s => s[2].Length).ThenByDescending(s => s[2]).Select(s => s[0]).Take(3).ToList();
+                iplist = fpmUserRows.OrderByDescending(s => s[2].Length).ThenByDescending(s => s[2]).Select(s => s[2]).Take(3).ToList();
+                iplist1 = fpmUserRows.OrderByDescending(s => s[2].Length).ThenByDescending(s => s[2]).Select(s => s[0]).Take(3).ToList();
 
             }
             //Mode02【96】当前所有session数超过总数session的80%
@@ -2353,13 +2353,13 @@ namespace EVDO
                 //bind_id:    
                 //age_life:   
                 //base_id:    
-                List<string[]> rre3 = commonDiagnostics.tableOperate("==== *\\r?\\n", result, 3);
-                for (int i = 0; i < rre3.Count; i++)
+                List<string[]> ipInfoRows = commonDiagnostics.tableOperate("==== *\\r?\\n", result, 3);
+                for (int i = 0; i < ipInfoRows.Count; i++)
                 {
                     // A row is reported when its second and third columns hold the same text.
-                    if (rre3[i][1] == rre3[i][2])
+                    if (ipInfoRows[i][1] == ipInfoRows[i][2])
                     {
-                        evdoAddResult(109, new string[] {rre3[i][0], rre3[i][2] }, null ,new string[]{rre3[i][0]});
+                        evdoAddResult(109, new string[] {ipInfoRows[i][0], ipInfoRows[i][2] }, null ,new string[]{ipInfoRows[i][0]});
                     }
                 }
             }
