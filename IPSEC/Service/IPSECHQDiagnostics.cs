@@ -42,7 +42,7 @@ namespace IPSEC.Service
             string exchangestate = "";
             string tempcryptomap;
             string realCryptomap;
-            string[] EN20;
+            string[] strResult;
 
             #region 异常phase1状态的解决
             pattern = "";
@@ -50,21 +50,21 @@ namespace IPSEC.Service
             if (!string.IsNullOrEmpty(ListCommand["show crypto isakmp sa | in " + CommonData.OPPOSITE_IP 
                 + "     " + CommonData.DEFAULT_IP]))
             {
-                EN20 = (ListCommand["show crypto isakmp sa | in " + CommonData.OPPOSITE_IP 
+                strResult = (ListCommand["show crypto isakmp sa | in " + CommonData.OPPOSITE_IP 
                     + "     " + CommonData.DEFAULT_IP] + "\n").Split('\n');
             }
             else
             {
-                // Two empty entries let the EN20[1] check below run when the output is missing;
+                // Two empty entries let the strResult[1] check below run when the output is missing;
                 // the code always reads the second line as the first data row.
-                EN20 = new string[] { "", "" };
+                strResult = new string[] { "", "" };
             }
 
-            if (!string.IsNullOrEmpty(EN20[1]))
+            if (!string.IsNullOrEmpty(strResult[1]))
             {
                 //本端IP             
                 pattern = @"\S+ +";
-                match = Regex.Matches(EN20[1], pattern);
+                match = Regex.Matches(strResult[1], pattern);
                 // Five tokens means the state column is a single token.
                 if (match.Count == 5)
                 {
@@ -108,18 +108,18 @@ namespace IPSEC.Service
                             // The first line is the command itself, so a finding needs at least two
                             // lines of log output. The added line break makes a missing output, or one
                             // with no line break, read as an empty second line.
-                            EN20 = (ListCommand["sho log | in %IPSEC-4-PHASE2_MATCH_ACL_FAILED: Local:[" + CommonData.DEFAULT_IP 
+                            strResult = (ListCommand["sho log | in %IPSEC-4-PHASE2_MATCH_ACL_FAILED: Local:[" + CommonData.DEFAULT_IP 
                                 + "] Peer:[" + CommonData.OPPOSITE_IP + "], cannot match anP acl for [chars1]"] + "\n").Split('\n');
-                            if (!string.IsNullOrEmpty(EN20[1]))
+                            if (!string.IsNullOrEmpty(strResult[1]))
                             {
                                 diagnosticsResult.addResult(19, null, null, null);
                             }
                             #region ISAKMP_RETRANSMIT_FAILED(从结果上来说可以理解为阶段一IKE间歇性不密切导致的原因，说明可能对端设备因为隧道质量问题导致阶段一断掉，需要重启隧道来解决)
                             else
                             {
-                                EN20 = (ListCommand["sho log | in %IPSEC-4-ISAKMP_RETRANSMIT_FAILED: Local:" + CommonData.DEFAULT_IP 
+                                strResult = (ListCommand["sho log | in %IPSEC-4-ISAKMP_RETRANSMIT_FAILED: Local:" + CommonData.DEFAULT_IP 
                                     + " Peer:" + CommonData.OPPOSITE_IP] + "\n").Split('\n');
-                                if (!string.IsNullOrEmpty(EN20[1]))
+                                if (!string.IsNullOrEmpty(strResult[1]))
                                 {
                                     diagnosticsResult.addResult(20, null, null, null);
                                 }
@@ -198,19 +198,19 @@ namespace IPSEC.Service
                 if ("MM_SI3_WR3,MM_KEY_EXCH".Equals(exchangestate))
                 {
                     //如果sanitycheck(IKE数据包不规范)处理计数器非0，那么大多数情况下加密设备后面路由器错误的做了NAT-T
-                    EN20 = (ListCommand["sho log | in IKE message from " + CommonData.OPPOSITE_IP + " failed its sanitP check or is malformed"] + "\n").Split('\n');
-                    if (!string.IsNullOrEmpty(EN20[1]))
+                    strResult = (ListCommand["sho log | in IKE message from " + CommonData.OPPOSITE_IP + " failed its sanitP check or is malformed"] + "\n").Split('\n');
+                    if (!string.IsNullOrEmpty(strResult[1]))
                     {
                         diagnosticsResult.addResult(12, null, new string[] { CommonData.OPPOSITE_IP }, null);
                     }
                     //如果sanitycheck处理计数器为0，且发送到lo0的UDP 4500计数器也是0，表明NAT-T完全没有通，直接到端到端就没通，那么检查路由
                     else
                     {
-                        EN20 = (ListCommand["show ip fpm flow | in 4500"] + "\n").Split('\n');
+                        strResult = (ListCommand["show ip fpm flow | in 4500"] + "\n").Split('\n');
                         pattern = @"\S+ *";
                         // Tokens come from the second line only; more than eight are required
                         // before the eighth column (index 7) is read as the counter.
-                        match = Regex.Matches(EN20[1], pattern);
+                        match = Regex.Matches(strResult[1], pattern);
                         if (match.Count > 8)
                         {
                             // Convert.ToInt32 throws if that column is not numeric.
@@ -231,8 +231,8 @@ namespace IPSEC.Service
                 if ("MM_SI3_WR3,MM_VERIFY".Equals(exchangestate))
                 {
                     //如果sanitycheck(IKE数据包不规范)处理计数器非0，那么大多数情况下加密设备后面路由器错误的做了NAT-T
-                    EN20 = (ListCommand["sho log | in IKE message from " + CommonData.OPPOSITE_IP + " failed its sanitP check or is malformed"] + "\n").Split('\n');
-                    if (!string.IsNullOrEmpty(EN20[1]))
+                    strResult = (ListCommand["sho log | in IKE message from " + CommonData.OPPOSITE_IP + " failed its sanitP check or is malformed"] + "\n").Split('\n');
+                    if (!string.IsNullOrEmpty(strResult[1]))
                     {
                         diagnosticsResult.addResult(15, null, new string[] { CommonData.DEFAULT_IP }, null);
                     }
@@ -279,10 +279,10 @@ namespace IPSEC.Service
                     // The full interface name, e.g. "GigabitEthernet 0/1", becomes the filter for
                     // the crypto map output.
                     tempcryptomap = match2.Groups[0].Value;
-                    EN20 = (ListCommand["show crypto map | in " + tempcryptomap] + "\n").Split('\n');
+                    strResult = (ListCommand["show crypto map | in " + tempcryptomap] + "\n").Split('\n');
                     // The crypto map must be bound on the same interface that holds the local
                     // address; otherwise 2 is reported with that interface name.
-                    Match tempmatch = Regex.Match(EN20[1], pattern, RegexOptions.IgnoreCase);
+                    Match tempmatch = Regex.Match(strResult[1], pattern, RegexOptions.IgnoreCase);
                     if (!tempmatch.Success)
                     {
                         diagnosticsResult.addResult(2, null, new string[] { tempcryptomap }, null);
@@ -290,21 +290,21 @@ namespace IPSEC.Service
                     else
                     {
                         realCryptomap = tempmatch.Groups[0].Value.Trim();//两个端点的Cryptomap可以不一样，只需保证内网网段匹配并且该接口UP/UP
-                        EN20 = (ListCommand["sho ip int b | in " + CommonData.DEFAULT_IP] + "\n").Split('\n');
+                        strResult = (ListCommand["sho ip int b | in " + CommonData.DEFAULT_IP] + "\n").Split('\n');
                         // The interface line must show "up" twice after the name, i.e. status and
                         // protocol both up.
                         pattern = realCryptomap + ".*up\\s*up";
-                        match2 = Regex.Match(EN20[1], pattern);
+                        match2 = Regex.Match(strResult[1], pattern);
                         if (!match2.Success)
                         {
                             diagnosticsResult.addResult(3, null, new string[] { realCryptomap }, null);
                         }
                         else
                         {
-                            EN20 = (ListCommand["sho log | in Send out notify to " + CommonData.OPPOSITE_IP + ":  no proposal chosen"] + "\n").Split('\n');
+                            strResult = (ListCommand["sho log | in Send out notify to " + CommonData.OPPOSITE_IP + ":  no proposal chosen"] + "\n").Split('\n');
                             // This is the only lookup that checks the line count before reading
                             // the second line.
-                            if (EN20.Length > 1 && !string.IsNullOrEmpty(EN20[1]))
+                            if (strResult.Length > 1 && !string.IsNullOrEmpty(strResult[1]))
                             {
                                 diagnosticsResult.addResult(4, null, new string[] { realCryptomap }, null);
                             }
