@@ -38,7 +38,6 @@ namespace IPSEC.Service
             Match match2;
             string result = "";
             string pattern = "";
-            string exchangestateT = "";
             string exchangestate = "";
             string tempcryptomap;
             string realCryptomap;
