@@ -106,9 +106,9 @@ namespace PortMap.Service
         /// <param name="diagnosticsResult">公共结果集</param>
         public PortMapDiagnostics(DiagnosticsResult diagnosticsResult)
         {
-            // The local IP and MAC are read once here. An empty PCIP makes DiagnosticsPartC fall
-            // back to every static mapping in the config, and an empty PCMac suppresses findings 3
-            // and 5.
+            // The local IP and MAC are read once here. An empty PCIP makes CheckStaticMappingConfig
+            // fall back to every static mapping in the config, and an empty PCMac suppresses
+            // findings 3 and 5.
             ListCommand = diagnosticsResult.ListCommand;
             commonDiagnostics = new CommonDiagnostics(diagnosticsResult.logModel);
             PCGate = commonDiagnostics.localPCGate();
@@ -155,46 +155,46 @@ namespace PortMap.Service
             #endregion
 
             #region 诊断1
-            DiagnosticsPartA();
+            CheckGeneralDeviceIssues();
             #endregion
 
             #region 诊断2
-            DiagnosticsPartB();
+            CheckPolicyRoutes();
             #endregion
 
             #region 诊断3
-            DiagnosticsPartC();
+            CheckStaticMappingConfig();
             #endregion
 
             #region 诊断4
-            DiagnosticsPartD();
+            CheckPeanutNatDns();
             #endregion
 
             #region 诊断5
-            // mapSrcAddrList is filled only by DiagnosticsPartC, so parts A–D must run before this
-            // loop. If the list is empty, none of the per-address checks run.
+            // mapSrcAddrList is filled only by CheckStaticMappingConfig, so the checks above must run
+            // before this loop. If the list is empty, none of the per-address checks run.
             foreach (String mapSrcAddr in mapSrcAddrList)
             {
                 //诊断5-1
-                DiagnosticsPartE(mapSrcAddr);
+                CheckSourceNatInsideAndFlows(mapSrcAddr);
 
                 //诊断5-2
-                DiagnosticsPartF(mapSrcAddr);
+                CheckWebAuthFreeUser(mapSrcAddr);
 
                 //诊断5-3
-                DiagnosticsPartG(mapSrcAddr);
+                CheckFtpAlg(mapSrcAddr);
 
                 //诊断5-4
-                DiagnosticsPartH(mapSrcAddr);
+                CheckAppAuthExemption(mapSrcAddr);
 
                 //诊断5-5
-                DiagnosticsPartI(mapSrcAddr);
+                CheckSourceReachable(mapSrcAddr);
 
                 //诊断5-6
-                DiagnosticsPartJ(mapSrcAddr);
+                CheckInterfaceMappings(mapSrcAddr);
 
                 //诊断5-7
-                DiagnosticsPartK(mapSrcAddr);
+                CheckAddressMappings(mapSrcAddr);
             }
             #endregion
 
@@ -208,7 +208,7 @@ namespace PortMap.Service
         /// <summary>
         /// 诊断1
         /// </summary>
-        private void DiagnosticsPartA()
+        private void CheckGeneralDeviceIssues()
         {
             //取得Version
             String copyResult = ListCommand["show version"];
@@ -275,7 +275,7 @@ namespace PortMap.Service
         /// <summary>
         /// 诊断2：本PC是否为默认网关
         /// </summary>
-        private void DiagnosticsPartB()
+        private void CheckPolicyRoutes()
         {
             //取得运行配置
             String copyResult = ListCommand["show running-config"];
@@ -415,7 +415,7 @@ namespace PortMap.Service
         /// <summary>
         /// 诊断3： 本机1:1 NAT 映射配置验证
         /// </summary>
-        private void DiagnosticsPartC()
+        private void CheckStaticMappingConfig()
         {
             String copyResult = ListCommand["show running-config"];
             if (String.IsNullOrEmpty(copyResult) == false)
@@ -461,7 +461,7 @@ namespace PortMap.Service
         /// <summary>
         /// 诊断4：花生派开启情况下，是否开启“GRE专线映射”功能
         /// </summary>
-        private void DiagnosticsPartD()
+        private void CheckPeanutNatDns()
         {
             // When PCIP is set, the list holds exactly one address, so this check only runs in the
             // fallback case with several mappings.
@@ -495,7 +495,7 @@ namespace PortMap.Service
         /// <summary>
         /// 诊断5-1：检查LAN 映射源地址本身不相符，以及是否存在本机对应的流
         /// </summary>
-        private void DiagnosticsPartE(String mapSrcAddr)
+        private void CheckSourceNatInsideAndFlows(String mapSrcAddr)
         {
             // Finding 36 is raised when the connected interface for the address has no "ip nat
             // inside" before its block's closing "!".
@@ -572,7 +572,7 @@ namespace PortMap.Service
         /// <summary>
         /// 诊断5-3： Web-Auth免认证地址池验证
         /// </summary>
-        private void DiagnosticsPartF(String mapSrcAddr)
+        private void CheckWebAuthFreeUser(String mapSrcAddr)
         {
             String copyResult = ListCommand["show running-config"];
             if (String.IsNullOrEmpty(copyResult) == false)
@@ -618,7 +618,7 @@ namespace PortMap.Service
         /// <summary>
         /// 诊断5-4：FTP ALG
         /// </summary>
-        private void DiagnosticsPartG(String mapSrcAddr)
+        private void CheckFtpAlg(String mapSrcAddr)
         {
             String copyResult = ListCommand["show running-config"];
             if (String.IsNullOrEmpty(copyResult) == false)
@@ -665,7 +665,7 @@ namespace PortMap.Service
         /// <summary>
         /// 诊断5-5：app-auth免认证地址验证。该功能只提示，不给开关端口映射。
         /// </summary>
-        private void DiagnosticsPartH(String mapSrcAddress)
+        private void CheckAppAuthExemption(String mapSrcAddress)
         {
             String copyResult = ListCommand["show running-config"];
             if (String.IsNullOrEmpty(copyResult) == false)
@@ -728,7 +728,7 @@ namespace PortMap.Service
         /// <summary>
         /// LAN口映射源IP是否连通
         /// </summary>
-        private void DiagnosticsPartI(String mapSrcAddr)
+        private void CheckSourceReachable(String mapSrcAddr)
         {
             String copyResult = ListCommand["ping " + mapSrcAddr];
             if (String.IsNullOrEmpty(copyResult) == false)
@@ -813,7 +813,7 @@ namespace PortMap.Service
         /// <summary>
         /// 诊断5-7
         /// </summary>
-        private void DiagnosticsPartJ(String mapSrcAddr)
+        private void CheckInterfaceMappings(String mapSrcAddr)
         {
             String copyResult = ListCommand["show running-config"];
             if (String.IsNullOrEmpty(copyResult) == false)
@@ -832,8 +832,8 @@ namespace PortMap.Service
                 foreach (String m in natOutSideList)
                 {
                     // Each distinct outside interface is checked once. A non-WAN interface gives
-                    // finding 11, a WAN that is down goes to DiagnosticsPartM, and a WAN that is
-                    // up goes to DiagnosticsPartL with its address.
+                    // finding 11, a WAN that is down goes to CheckDownWanInterface, and a WAN that
+                    // is up goes to CheckUpWanInterface with its address.
                     if (interWanList.Contains(m))
                     {
                         if (interUpList.Contains(m))
@@ -846,14 +846,14 @@ namespace PortMap.Service
                                 if (match.Success) //存在ip
                                 {
                                     String mapDstAddr = match.Groups[1].Value.Trim();
-                                    DiagnosticsPartL(mapSrcAddr, mapDstAddr, m);
+                                    CheckUpWanInterface(mapSrcAddr, mapDstAddr, m);
                                 }
                             }
                         }
                         else
                         {
                             //端口没有Up
-                            DiagnosticsPartM(mapSrcAddr, m);
+                            CheckDownWanInterface(mapSrcAddr, m);
                         }
                     }
                     else//引用端口不是广域网口
@@ -871,7 +871,7 @@ namespace PortMap.Service
         /// <summary>
         /// 诊断5-8：Ping 测试 xopPC IP
         /// </summary>
-        private void DiagnosticsPartK(String mapSrcAddr)
+        private void CheckAddressMappings(String mapSrcAddr)
         {
             String copyResult = ListCommand["show running-config"];
             if (String.IsNullOrEmpty(copyResult) == false)
@@ -911,16 +911,16 @@ namespace PortMap.Service
                     }
 
                     // An empty dstInterface means no interface could be resolved, so neither
-                    // DiagnosticsPartL nor DiagnosticsPartM runs for this mapping.
+                    // CheckUpWanInterface nor CheckDownWanInterface runs for this mapping.
                     if (String.IsNullOrEmpty(dstInterface) == false)
                     {
                         if (interUpList.Contains(dstInterface))
                         {
-                            DiagnosticsPartL(mapSrcAddr, dstAddr, dstInterface);
+                            CheckUpWanInterface(mapSrcAddr, dstAddr, dstInterface);
                         }
                         else
                         {
-                            DiagnosticsPartM(mapSrcAddr, dstInterface, dstAddr);
+                            CheckDownWanInterface(mapSrcAddr, dstInterface, dstAddr);
                         }
                     }
                 }
@@ -933,7 +933,7 @@ namespace PortMap.Service
         /// <summary>
         /// 诊断5-9
         /// </summary>
-        private void DiagnosticsPartL(String mapSrcAddr, String mapDstAddr, String mapDstInterface)
+        private void CheckUpWanInterface(String mapSrcAddr, String mapDstAddr, String mapDstInterface)
         {
 
             //如果目标地址是私网IP，提示不能将私有地址作为映射目的地址，可以修改
@@ -1120,7 +1120,7 @@ namespace PortMap.Service
         /// <param name="mapSrcAddr"></param>
         /// <param name="mapDstInterface"></param>
         /// <param name="mapDstAddr">目标接口地址</param>
-        private void DiagnosticsPartM(String mapSrcAddr, String mapDstInterface, String mapDstAddr = "")
+        private void CheckDownWanInterface(String mapSrcAddr, String mapDstInterface, String mapDstAddr = "")
         {
             if (String.IsNullOrEmpty(mapDstAddr))
             {
