@@ -634,13 +634,13 @@ namespace PortMap.Service
                     {
                         if (copyResult.Contains("ip nat translation ftp") == false)
                         {
-                            DsPartG_9(copyResult, ftpPort, mapSrcAddr);
+                            CheckFtpAlgPort(copyResult, ftpPort, mapSrcAddr);
                         }
                     }
                     //21端口有问题
                     else
                     {
-                        DsPartG_9(copyResult, ftpPort, mapSrcAddr);
+                        CheckFtpAlgPort(copyResult, ftpPort, mapSrcAddr);
                     }
                 }
             }
@@ -651,7 +651,7 @@ namespace PortMap.Service
         /// </summary>
         /// <param name="ftpport"></param>
         /// <param name="mapSrcAddress"></param>
-        private void DsPartG_9(String strcmd, Int32 ftpport, String mapSrcAddress)
+        private void CheckFtpAlgPort(String strcmd, Int32 ftpport, String mapSrcAddress)
         {
             String regStr = "ip nat translation ftp port " + ftpport;
             if (strcmd.Contains(regStr) == false)
