@@ -566,12 +566,12 @@ namespace dotNetBar
 
 		public string findVersion()
 		{
-			string text = ConfigurationManager.AppSettings["InternalVersion"];
-			string text2 = ConfigurationManager.AppSettings["ExternalVersion"];
+			string internalVersion = ConfigurationManager.AppSettings["InternalVersion"];
+			string externalVersion = ConfigurationManager.AppSettings["ExternalVersion"];
 			// Builds "External.N" where N = 10000 + Internal * 79; e.g. ExternalVersion "2.1" and
 			// InternalVersion "3" give "2.1.10237". int.Parse throws if InternalVersion is missing
 			// or not numeric.
-			return text2 + "." + (10000 + int.Parse(text) * 79);
+			return externalVersion + "." + (10000 + int.Parse(internalVersion) * 79);
 		}
 
 		private void Form1_SizeChanged(object sender, EventArgs e)
@@ -678,10 +678,10 @@ namespace dotNetBar
 		{
 			// Same file as StrDeviceXML, rooted at the startup folder so the working directory
 			// does not matter.
-			string text = Application.StartupPath + "\\Data\\Device.xml";
-			if (File.Exists(text))
+			string deviceXmlPath = Application.StartupPath + "\\Data\\Device.xml";
+			if (File.Exists(deviceXmlPath))
 			{
-				File.Delete(text);
+				File.Delete(deviceXmlPath);
 			}
 		}
 
@@ -689,10 +689,10 @@ namespace dotNetBar
 		{
 			// Deletes only files directly in the log folder. Subfolders are left alone, and a file
 			// that is locked makes File.Delete throw.
-			string text = Application.StartupPath + "\\log\\";
-			if (Directory.Exists(text))
+			string logFolder = Application.StartupPath + "\\log\\";
+			if (Directory.Exists(logFolder))
 			{
-				string[] files = Directory.GetFiles(text);
+				string[] files = Directory.GetFiles(logFolder);
 				for (int i = 0; i < files.Length; i++)
 				{
 					string path = files[i];
@@ -723,14 +723,14 @@ namespace dotNetBar
 			{
 				MainForm.logger.Info("检测到版本更新");
 				base.Invoke(new MethodInvoker(() => Util.msgHint("检测到版本更新，更新后体验更好，功能更全，点击确认自动更新")));
-				string text = ConfigurationManager.AppSettings["UpgradeInternalVersion"];
+				string upgradeInternalVersion = ConfigurationManager.AppSettings["UpgradeInternalVersion"];
 				// An empty or missing stored UpgradeInternalVersion counts as older and forces
 				// GoUpgrade. A non-numeric stored or remote value makes int.Parse throw.
-				if (string.IsNullOrEmpty(text) || int.Parse(text) < int.Parse(fullVersionModel.UpgradeInternalVersion))
+				if (string.IsNullOrEmpty(upgradeInternalVersion) || int.Parse(upgradeInternalVersion) < int.Parse(fullVersionModel.UpgradeInternalVersion))
 				{
 					// The received value is stored only when the setting is absent; an existing
 					// lower value is left as it is.
-					if (text == null)
+					if (upgradeInternalVersion == null)
 					{
 						SettingHelper.AddUpdateAppSettings("UpgradeInternalVersion", fullVersionModel.UpgradeInternalVersion);
 					}
