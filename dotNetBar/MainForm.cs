@@ -695,8 +695,7 @@ namespace dotNetBar
 				string[] files = Directory.GetFiles(logFolder);
 				for (int i = 0; i < files.Length; i++)
 				{
-					string path = files[i];
-					File.Delete(path);
+					File.Delete(files[i]);
 				}
 			}
 		}
@@ -737,7 +736,7 @@ namespace dotNetBar
 					Tools.Upgrade.GoUpgrade(fullVersionModel);
 				}
 				SettingHelper.AddUpdateAppSettings("UpdateTime", DateTime.Now.ToString("yyyyMMddHHmmss"));
-				bool flag = UpgradeHelper.StarUpgrade(fullVersionModel);
+				UpgradeHelper.StarUpgrade(fullVersionModel);
 				Environment.Exit(0);
 			}
 		}
@@ -901,8 +900,7 @@ namespace dotNetBar
 		/// </summary>
 		public void expandPanelState()
 		{
-			CommonData.CollectFunctionType buttonFunctionType = CommonData.ButtonFunctionType;
-			if (buttonFunctionType != CommonData.CollectFunctionType.IPSEC)
+			if (CommonData.ButtonFunctionType != CommonData.CollectFunctionType.IPSEC)
 			{
 				this.terminalOrOppositePanel(false, true);
 				return;
