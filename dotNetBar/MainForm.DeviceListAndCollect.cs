@@ -1039,7 +1039,7 @@ namespace dotNetBar
                     this.addDeviceBtn.Visible = false;
                     changeExpand(chooseProductExpandPanel, false);
                     Util.notification(chooseProductExpandPanel, "设备选择成功，请选择故障场景！", eToastPosition.TopRight);
-                    CommonData.DEVICE_SOURCE_RECORD = 0;
+                    CommonData.DEVICE_SOURCE_RECORD = CommonData.DEVICE_SOURCE.HISTORY;
                 }
                 Util.operateRecord("选择设备");
 

@@ -584,7 +584,7 @@ namespace dotNetBar
 		/// </summary>
 		public bool PreFilterMessage(ref System.Windows.Forms.Message m)
 		{
-			if (m.Msg == 513)
+			if (m.Msg == WM_LBUTTONDOWN)
 			{
 			}
 			return false;
