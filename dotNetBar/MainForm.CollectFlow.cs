@@ -243,7 +243,7 @@ namespace dotNetBar
 
         private void bw_DoWork(object sender, DoWorkEventArgs e)
         {
-            DeviceModel data = (DeviceModel)CollectAddOneDevice(e.Argument);
+            DeviceModel data = CollectAddOneDevice(e.Argument);
             e.Result = data;
         }
 
