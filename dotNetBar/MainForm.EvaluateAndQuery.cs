@@ -108,7 +108,7 @@ namespace dotNetBar
                 HttpClientUtil.doPostMethodToObj("api/Evaluate", evaluate);
 
                 // Switching tabs, the toast and the reset all follow the post unconditionally. The
-                // shown code does not inspect the post's result.
+                // post's result is not inspected.
                 superTabControl.SelectedTab = collectTabItem;
 
                 Util.notification(mainPanel, "您的反馈我们已收到，谢谢您的支持！🙃", DevComponents.DotNetBar.eToastPosition.MiddleCenter);
