@@ -566,12 +566,12 @@ namespace dotNetBar
 
 		public string findVersion()
 		{
-			string text = ConfigurationManager.AppSettings["InternalVersion"];
-			string text2 = ConfigurationManager.AppSettings["ExternalVersion"];
+			string internalVersion = ConfigurationManager.AppSettings["InternalVersion"];
+			string externalVersion = ConfigurationManager.AppSettings["ExternalVersion"];
 			// Builds "External.N" where N = 10000 + Internal * 79; e.g. ExternalVersion "2.1" and
 			// InternalVersion "3" give "2.1.10237". int.Parse throws if InternalVersion is missing
 			// or not numeric.
-			return text2 + "." + (10000 + int.Parse(text) * 79);
+			return externalVersion + "." + (10000 + int.Parse(internalVersion) * 79);
 		}
 
 		private void Form1_SizeChanged(object sender, EventArgs e)
@@ -584,7 +584,7 @@ namespace dotNetBar
 		/// </summary>
 		public bool PreFilterMessage(ref System.Windows.Forms.Message m)
 		{
-			if (m.Msg == 513)
+			if (m.Msg == WM_LBUTTONDOWN)
 			{
 			}
 			return false;
@@ -678,10 +678,10 @@ namespace dotNetBar
 		{
 			// Same file as StrDeviceXML, rooted at the startup folder so the working directory
 			// does not matter.
-			string text = Application.StartupPath + "\\Data\\Device.xml";
-			if (File.Exists(text))
+			string deviceXmlPath = Application.StartupPath + "\\Data\\Device.xml";
+			if (File.Exists(deviceXmlPath))
 			{
-				File.Delete(text);
+				File.Delete(deviceXmlPath);
 			}
 		}
 
@@ -689,14 +689,13 @@ namespace dotNetBar
 		{
 			// Deletes only files directly in the log folder. Subfolders are left alone, and a file
 			// that is locked makes File.Delete throw.
-			string text = Application.StartupPath + "\\log\\";
-			if (Directory.Exists(text))
+			string logFolder = Application.StartupPath + "\\log\\";
+			if (Directory.Exists(logFolder))
 			{
-				string[] files = Directory.GetFiles(text);
+				string[] files = Directory.GetFiles(logFolder);
 				for (int i = 0; i < files.Length; i++)
 				{
-					string path = files[i];
-					File.Delete(path);
+					File.Delete(files[i]);
 				}
 			}
 		}
@@ -723,21 +722,21 @@ namespace dotNetBar
 			{
 				MainForm.logger.Info("检测到版本更新");
 				base.Invoke(new MethodInvoker(() => Util.msgHint("检测到版本更新，更新后体验更好，功能更全，点击确认自动更新")));
-				string text = ConfigurationManager.AppSettings["UpgradeInternalVersion"];
+				string upgradeInternalVersion = ConfigurationManager.AppSettings["UpgradeInternalVersion"];
 				// An empty or missing stored UpgradeInternalVersion counts as older and forces
 				// GoUpgrade. A non-numeric stored or remote value makes int.Parse throw.
-				if (string.IsNullOrEmpty(text) || int.Parse(text) < int.Parse(fullVersionModel.UpgradeInternalVersion))
+				if (string.IsNullOrEmpty(upgradeInternalVersion) || int.Parse(upgradeInternalVersion) < int.Parse(fullVersionModel.UpgradeInternalVersion))
 				{
 					// The received value is stored only when the setting is absent; an existing
 					// lower value is left as it is.
-					if (text == null)
+					if (upgradeInternalVersion == null)
 					{
 						SettingHelper.AddUpdateAppSettings("UpgradeInternalVersion", fullVersionModel.UpgradeInternalVersion);
 					}
 					Tools.Upgrade.GoUpgrade(fullVersionModel);
 				}
 				SettingHelper.AddUpdateAppSettings("UpdateTime", DateTime.Now.ToString("yyyyMMddHHmmss"));
-				bool flag = UpgradeHelper.StarUpgrade(fullVersionModel);
+				UpgradeHelper.StarUpgrade(fullVersionModel);
 				Environment.Exit(0);
 			}
 		}
@@ -901,8 +900,7 @@ namespace dotNetBar
 		/// </summary>
 		public void expandPanelState()
 		{
-			CommonData.CollectFunctionType buttonFunctionType = CommonData.ButtonFunctionType;
-			if (buttonFunctionType != CommonData.CollectFunctionType.IPSEC)
+			if (CommonData.ButtonFunctionType != CommonData.CollectFunctionType.IPSEC)
 			{
 				this.terminalOrOppositePanel(false, true);
 				return;
