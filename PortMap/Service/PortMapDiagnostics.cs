@@ -59,7 +59,7 @@ namespace PortMap.Service
         /// </summary>
         private List<String> addWanUpList;
         /// <summary>
-        /// Up Of (From The Code)
+        /// 所有Up的Gi广域网口
         /// </summary>
         private List<String> interWanUpGiList;
         /// <summary>
